@@ -1,0 +1,104 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+public class ODJJWT_FinishDLG : MonoBehaviour
+{
+    RAW_POEM m_poemData;
+
+    // Use this for initialization
+    void Start ()
+    {
+        Global.g_playBGMusic("finishDlg", 1);
+    }
+
+    void AutoTest()
+    {
+        onNextClick();
+    }
+
+    // Update is called once per frame
+    void Update () {
+		
+	}
+
+    public void displayInfo()
+    {
+        GameObject label1 = gameObject.transform.Find("BG/Panel1/Text").gameObject;
+        label1.GetComponent<Text>().text = string.Format("关卡：{0}", UserData.g_currPassInfo.passNum);
+
+        string str = "\r\n\r\n";
+
+        m_poemData = DBHandler.getPoem(GameObject.Find("Canvas").GetComponent<WT_GM>().getTimuData().poemid.ToString());
+        str += m_poemData.name + "\r\n";
+        str += string.Format("{0}[{1}]", m_poemData.author, m_poemData.age)+"\r\n\r\n";
+        str += m_poemData.content;
+
+        GameObject label2 = gameObject.transform.Find("BG/Panel2/content").gameObject;
+        label2.GetComponent<Text>().text = str;
+
+        //金币处理
+        if (UserData.g_currPassInfo.passNum == UserData.g_cyscEnableNum)
+        {
+            if(UserData.g_cyscEnableNum < 100)
+            {
+                UserData.g_cyscEnableNum++;
+            }
+            else
+            {
+                CommonUI.showMessageBoxSure("成语与诗词 100关全部完成", new MessageBoxHandler(Global.noHandle));
+            }
+
+            UserData.g_money += 5;
+            GameObject coinTxt = gameObject.transform.Find("BG/Panel1/coinTxt").gameObject;
+            coinTxt.GetComponent<Text>().text = string.Format("获得金币：{0}", 5);
+
+            UserData.saveMoney();
+
+            PlayerPrefs.SetInt("cyscEnableNum", UserData.g_cyscEnableNum);
+        }
+        else
+        {
+            GameObject coinTxt = gameObject.transform.Find("BG/Panel1/coinTxt").gameObject;
+            coinTxt.GetComponent<Text>().text = string.Format("获得金币：{0}", 0);
+        }
+
+        if (UserData.g_bMarket == 0)
+        {
+            Global.checkMarketComment();
+        }
+
+    }
+
+    public void onNextClick()
+    {
+        UserData.g_currPassInfo.passNum++;
+
+        if (UserData.g_currPassInfo.passNum > 100)
+        {
+            UserData.g_currPassInfo.passNum = 100;
+        }
+
+        Global.g_playSound("btn_click");
+        SceneManager.LoadScene("gm_wt");
+    }
+
+    public void reStart()
+    {
+        Global.g_playSound("btn_click");
+        SceneManager.LoadScene("gm_wt");
+    }
+
+    public void OnReturnClick()
+    {
+        SceneManager.LoadScene("StartScene");
+    }
+
+    public void OnShowDetail()
+    {
+        GameObject obj = Global.g_createPrefabWnd("poemDetailWin");
+        obj.GetComponent<PoemDetailWin>().showPoem(m_poemData,false);
+
+    }
+
+}
