@@ -46,7 +46,7 @@ public class FailDLG : MonoBehaviour
 
     public void onBackClick()
 	{
-        if (UserData.g_currTimuPara.mode == TIMU_MODE.MODE_TIAOZHAN)
+        if (UserData.g_currTimuPara.mode == TIMU_MODE.MODE_SHSB)
             SceneManager.LoadScene("SelectKeyword");
         else if (UserData.g_currTimuPara.mode == TIMU_MODE.MODE_FEIHUA)
             SceneManager.LoadScene("SelectLing");

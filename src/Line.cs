@@ -28,7 +28,7 @@ public class Line : MonoBehaviour {
 
 	public bool checkFinish(){
 			for (int i = 0; i < m_blankList.Count;i++){
-					if (m_blankList[i].GetComponent<Blank>().m_status != eBlankStatus.STATUS_IMMUTABLE){
+					if (m_blankList[i].GetComponent<Blank>().m_status != Blank.BLANK_STATE.OK){
 							return false;
 					}
 			}
@@ -53,7 +53,7 @@ public class Line : MonoBehaviour {
 	
 					goBlank.transform.GetComponent<Blank>().init(m_lineTxt.Substring(i,1),i,m_lineIndex);
 
-					if (goBlank.transform.GetComponent<Blank>().m_type != BlankType.TYPE_DI){
+					if (goBlank.transform.GetComponent<Blank>().m_type != Blank.BLANK_TYPE.SYMBOL){
 							// 挖空，点击后会弹出候选框
 							gameObject.transform.parent.parent.parent.GetComponent<Timu>().m_blankList.Add(goBlank);
 					}

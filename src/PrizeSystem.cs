@@ -25,7 +25,7 @@ public class PrizeSystem {
 		}
 
 
-		public static string getRandomPrize(string type) {
+		public static string getRandomPrize(string type = "") {
 				string ret = "";
 				List<string> list = new List<string> { "book", "people", "culture" };
 				if (type == "") {

@@ -617,7 +617,7 @@ public class Timu : MonoBehaviour
         GameObject.Find( "Canvas/BG/topPanel/userInfoRect/bushuTxt" ).GetComponent<Text>().text = bsTxt;
 
         string moneyTxt = string.Format( "{0}", UserData.g_money );
-        GameObject.Find( "Canvas/BG/topPanel/userInfoRect/jinbi/Text" ).GetComponent<Text>().text = Global.g_coinChangeToDisplayTxt( UserData.g_money );
+        GameObject.Find( "Canvas/BG/topPanel/userInfoRect/jinbi/Text" ).GetComponent<Text>().text = Global.g_coinChangeToDisplayTxt( UserData.g_money, true );
     }
 
     // blank & flying block, check whether it's readyy to change2ok

@@ -776,7 +776,7 @@ public class WT_GameHandler : MonoBehaviour
         }
         yield return new WaitForSeconds((num + 1) * timeDelay + 0.5f);
 
-        if(UserData.g_telrevanEnableNum == UserData.g_currPassInfo.passNum)
+        if(UserData.g_cyscEnableNum == UserData.g_currPassInfo.passNum)
         {
             m_treasure.GetComponent<Treasure>().startBindToObject(getRandomUnFinshTile(), 0.2f, 0.2f);
             yield return new WaitForSeconds(0.5f);
