@@ -1,0 +1,100 @@
+// 测试基类：每个测试用一个新的持久数据目录，重置引擎与游戏的静态量，
+// 然后像玩家一样开场景、点按、等待，从屏幕、PlayerPrefs 或用户数据库读结果
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+    protected readonly string m_dataDir;
+
+    protected GameTest()
+    {
+        UserDBHandler.closeDB();
+        DBHandler.closeDB();
+        m_dataDir = Path.Combine(Path.GetTempPath(), "poemgame-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(m_dataDir);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_dataDir);
+        EngineHost.Reset();
+        // 游戏的静态量（UserData、Global、PrizeSystem……）回到初值，如同重新启动
+        foreach (Type t in typeof(Global).Assembly.GetTypes())
+        {
+            if (!t.ContainsGenericParameters && t.TypeInitializer != null)
+            {
+                t.TypeInitializer.Invoke(null, null);
+            }
+        }
+    }
+
+    public void Dispose()
+    {
+        UserDBHandler.closeDB();
+        DBHandler.closeDB();
+        try { Directory.Delete(m_dataDir, true); } catch (IOException) { }
+    }
+
+    // 像玩家一样从开始场景进入
+    protected void StartGame()
+    {
+        Open("StartScene");
+    }
+
+    protected void Open(string scene)
+    {
+        EngineHost.LoadScene(scene);
+        EngineHost.Step();
+        NoErrors();
+    }
+
+    // 点一下，再让一帧过去（销毁与换场景在帧末生效）
+    protected void Tap(string path)
+    {
+        Assert.Null(EngineHost.Click(path));
+        EngineHost.Step();
+        NoErrors();
+    }
+
+    protected void Wait(float seconds)
+    {
+        EngineHost.Wait(seconds);
+        NoErrors();
+    }
+
+    protected void Drag(string from, string to)
+    {
+        Assert.Null(EngineHost.Drag(from, to));
+        EngineHost.Step();
+        NoErrors();
+    }
+
+    protected static string Screen()
+    {
+        return EngineHost.ScreenText();
+    }
+
+    protected static GameObject Obj(string path)
+    {
+        GameObject obj = EngineHost.Find(path);
+        Assert.True(obj != null, "no object at " + path + "\n" + Screen());
+        return obj;
+    }
+
+    protected static bool Shown(string path)
+    {
+        return EngineHost.Find(path) != null;
+    }
+
+    protected static string TextAt(string path)
+    {
+        return Obj(path).GetComponent<Text>().text;
+    }
+
+    protected static void NoErrors()
+    {
+        Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
+    }
+}
