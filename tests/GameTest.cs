@@ -2,6 +2,8 @@
 // 然后像玩家一样开场景、点按、等待，从屏幕、PlayerPrefs 或用户数据库读结果
 using System;
 using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -20,12 +22,28 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(m_dataDir);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_dataDir);
         EngineHost.Reset();
-        // 游戏的静态量（UserData、Global、PrizeSystem……）回到初值，如同重新启动
+        // 游戏的静态量（UserData、Global、PrizeSystem……）回到初值，如同重新启动：
+        // 先清成默认值，再重跑静态初始化（TypeInitializer.Invoke 在 .NET 上什么也不做，所以用动态方法直接调用它）
         foreach (Type t in typeof(Global).Assembly.GetTypes())
         {
-            if (!t.ContainsGenericParameters && t.TypeInitializer != null)
+            if (t.ContainsGenericParameters)
             {
-                t.TypeInitializer.Invoke(null, null);
+                continue;
+            }
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!f.IsLiteral && !f.IsInitOnly)
+                {
+                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                }
+            }
+            if (t.TypeInitializer != null)
+            {
+                DynamicMethod rerun = new DynamicMethod("rerun", null, Type.EmptyTypes, t.Module, true);
+                ILGenerator il = rerun.GetILGenerator();
+                il.Emit(OpCodes.Call, t.TypeInitializer);
+                il.Emit(OpCodes.Ret);
+                ((Action)rerun.CreateDelegate(typeof(Action)))();
             }
         }
     }
