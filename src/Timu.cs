@@ -585,6 +585,8 @@ public class Timu : MonoBehaviour
 
     private void finishEffect()
     {
+        CancelInvoke( "OnTime" );   // 题目完成，计时停止，不再出奖品
+
         GameObject realTitle = GameObject.Find( "Canvas/BG/timuPanel/titleRect/realTitle" );
         Color oldColor = realTitle.GetComponent<Image>().color;
         realTitle.GetComponent<Image>().color = new Color( oldColor.r, oldColor.g, oldColor.b, 0 );
