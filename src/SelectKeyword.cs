@@ -36,6 +36,7 @@ public class SelectKeyword : MonoBehaviour
     {
         GameObject.Find("Canvas/SelectKeyword/Title").GetComponent<Text>().text= getGatherTitle(UserData.g_shsbcurrGather);
         getAllKeyWords();
+        m_currIndex = 0;
         showKeywords(m_currIndex++);
         if (Global.g_bTestMode)
             Invoke("AutoSelectForTest", 3);

@@ -308,7 +308,7 @@ public class Timu : MonoBehaviour
         }
 
         //出现奖品
-        if( calcPrize && m_timeCounter == 5 )
+        if( calcPrize && m_timeCounter == 5 && getOptionBlockList().Count > 0 )
         {
             string code = PrizeSystem.getRandomPrize();
             if( code != "" )
@@ -322,6 +322,7 @@ public class Timu : MonoBehaviour
 
     private void checkSentenceFinish()
     {
+        checkTimu();        // 碰巧放对的格子先定下来，句子是否完成才算得准
     }
 
     private void checkPrizeItem()
@@ -585,8 +586,6 @@ public class Timu : MonoBehaviour
 
     private void finishEffect()
     {
-        CancelInvoke( "OnTime" );   // 题目完成，计时停止，不再出奖品
-
         GameObject realTitle = GameObject.Find( "Canvas/BG/timuPanel/titleRect/realTitle" );
         Color oldColor = realTitle.GetComponent<Image>().color;
         realTitle.GetComponent<Image>().color = new Color( oldColor.r, oldColor.g, oldColor.b, 0 );
