@@ -101,6 +101,28 @@ public abstract class GameTest : IDisposable
         return obj;
     }
 
+    // 对象在屏幕上印出的路径（同名兄弟中第 k 个写作 name#k）
+    protected static string PathOf(GameObject go)
+    {
+        Transform t = go.transform;
+        string path = null;
+        while (t != null)
+        {
+            int k = 0;
+            if (t.parent != null)
+            {
+                for (int i = 0; i < t.parent.childCount && t.parent.GetChild(i) != t; i++)
+                {
+                    if (t.parent.GetChild(i).name == t.name) k++;
+                }
+            }
+            string seg = k > 0 ? t.name + "#" + (k + 1) : t.name;
+            path = path == null ? seg : seg + "/" + path;
+            t = t.parent;
+        }
+        return path;
+    }
+
     protected static bool Shown(string path)
     {
         return EngineHost.Find(path) != null;

@@ -4,33 +4,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// 看图猜诗、偶得佳句、成语与诗词共用：对象的打印路径，以及格子（KTCS_Blank）和字块（KTCS_Block）的操作
+// 看图猜诗、偶得佳句、成语与诗词共用：格子（KTCS_Blank）和字块（KTCS_Block）的操作
 public abstract class PoemPuzzleTest : GameTest
 {
     protected const string Jinbi = "Canvas/BG/topPanel/userInfoRect/jinbi/Text";
     protected const string PassNum = "Canvas/BG/topPanel/userInfoRect/passNum";
-
-    // 与 ScreenText 相同的路径：同名兄弟中第 k 个写作 name#k（不活动的也算）
-    protected static string PathOf(GameObject go)
-    {
-        Transform t = go.transform;
-        string path = null;
-        while (t != null)
-        {
-            int k = 0;
-            if (t.parent != null)
-            {
-                for (int i = 0; i < t.parent.childCount && t.parent.GetChild(i) != t; i++)
-                {
-                    if (t.parent.GetChild(i).name == t.name) k++;
-                }
-            }
-            string seg = k > 0 ? t.name + "#" + (k + 1) : t.name;
-            path = path == null ? seg : seg + "/" + path;
-            t = t.parent;
-        }
-        return path;
-    }
 
     protected void Play(string modeBtn, int level)
     {

@@ -11,16 +11,6 @@ public abstract class RoundPlayTest : GameTest
     protected const string Finish = "Canvas/scpp/FINISH_DLG";
     protected const string MsgBox = "Canvas/messageBox";
 
-    protected static string PathOf(GameObject obj)
-    {
-        string path = obj.name;
-        for (Transform t = obj.transform.parent; t != null; t = t.parent)
-        {
-            path = t.gameObject.name + "/" + path;
-        }
-        return path;
-    }
-
     static List<Blank> OpenBlanks()
     {
         List<Blank> list = new List<Blank>();

@@ -27,8 +27,8 @@ public class RoundTests : ShsbGameTest
         GameObject cell = OpenCells()[0];
         Fix(cell);
         Assert.Equal("步数：" + (total - 1) + "/" + total, TextAt(Steps));
-        Assert.Equal(B(cell).m_txt, TextAt(PathOf(cell.transform) + "/Text"));
-        Assert.False(Shown(PathOf(cell.transform) + "/block"));
+        Assert.Equal(B(cell).m_txt, TextAt(PathOf(cell.gameObject) + "/Text"));
+        Assert.False(Shown(PathOf(cell.gameObject) + "/block"));
 
         // 一行全部换对：整行显示原文，再没有可点的方块
         Line line = cell.transform.parent.GetComponent<Line>();
@@ -36,9 +36,9 @@ public class RoundTests : ShsbGameTest
         {
             if (B(b).m_status == Blank.BLANK_STATE.OPTION) Fix(b);
         }
-        string linePath = PathOf(line.transform);
+        string linePath = PathOf(line.gameObject);
         Assert.Equal(string.Concat(line.m_blankList.Select(b => B(b).m_txt)),
-                     string.Concat(line.m_blankList.Select(b => TextAt(PathOf(b.transform) + "/Text"))));
+                     string.Concat(line.m_blankList.Select(b => TextAt(PathOf(b.gameObject) + "/Text"))));
         Assert.DoesNotContain(Screen().Split('\n'), l => l.StartsWith(linePath + "/") && l.Contains("/block "));
         Assert.True(line.checkFinish());
 
@@ -136,10 +136,10 @@ public class RoundTests : ShsbGameTest
         Assert.Equal("50文铜钱", TextAt(Coins));
 
         GameObject cell = OpenCells()[0];
-        Tap(PathOf(cell.transform) + "/block");
+        Tap(PathOf(cell.gameObject) + "/block");
         Tap(Tool + "tipBtn");
         Wait(1);
-        Assert.Equal(B(cell).m_txt, TextAt(PathOf(cell.transform) + "/Text"));
+        Assert.Equal(B(cell).m_txt, TextAt(PathOf(cell.gameObject) + "/Text"));
         // 正确的方块换了进来：余下的格子里的方块正好是它们缺的字
         Assert.Equal(OpenCells().Select(c => B(c).m_txt).OrderBy(t => t), OpenCells().Select(BlockText).OrderBy(t => t));
         Assert.Equal("45文铜钱", TextAt(Coins));
@@ -193,7 +193,7 @@ public class RoundTests : ShsbGameTest
         int total = Round.m_bushu;
         Fix(OpenCells()[0]);
         GameObject cell = OpenCells()[0];
-        Tap(PathOf(cell.transform) + "/block");
+        Tap(PathOf(cell.gameObject) + "/block");
         Tap(Tool + "tipBtn");
         Tap(Title + "titleTipBtn");
         Tap(Board + "/mainRect/sentence0/tipBtn");
@@ -246,7 +246,7 @@ public class RoundTests : ShsbGameTest
             foreach (GameObject c in OpenCells().Where(c => c.transform.parent.parent == done.transform).ToList())
             {
                 if (B(c).m_status != Blank.BLANK_STATE.OPTION) continue;        // 魔法方块带对的
-                Tap(PathOf(c.transform) + "/block");
+                Tap(PathOf(c.gameObject) + "/block");
                 Tap(Tool + "tipBtn");
                 Wait(0.6f);
             }

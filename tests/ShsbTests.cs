@@ -58,7 +58,6 @@ public abstract class ShsbGameTest : GameTest
 
     protected static Timu Round { get { return Obj(Board).GetComponent<Timu>(); } }
     protected static Blank B(GameObject g) { return g.GetComponent<Blank>(); }
-    protected static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
     protected static string BlockText(GameObject blank) { return blank.transform.Find("block").GetComponent<Block>().m_str; }
 
     protected static List<GameObject> OpenCells()
@@ -71,8 +70,8 @@ public abstract class ShsbGameTest : GameTest
     // 像玩家一样点两个方块，等它们换完
     protected void Swap(GameObject a, GameObject b)
     {
-        Tap(PathOf(a.transform) + "/block");
-        Tap(PathOf(b.transform) + "/block");
+        Tap(PathOf(a.gameObject) + "/block");
+        Tap(PathOf(b.gameObject) + "/block");
         Wait(1);
     }
 
