@@ -308,7 +308,7 @@ public class Timu : MonoBehaviour
         }
 
         //出现奖品
-        if( calcPrize && m_timeCounter == 5 && getOptionBlockList().Count > 0 )
+        if( calcPrize && m_timeCounter == 5 && m_sentenceList.Exists( s => !s.GetComponent<Sentence>().checkFinish() ) )
         {
             string code = PrizeSystem.getRandomPrize();
             if( code != "" )
