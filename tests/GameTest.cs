@@ -1,6 +1,7 @@
 // 测试基类：每个测试用一个新的持久数据目录，重置引擎与游戏的静态量，
 // 然后像玩家一样开场景、点按、等待，从屏幕、PlayerPrefs 或用户数据库读结果
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
@@ -121,6 +122,52 @@ public abstract class GameTest : IDisposable
             t = t.parent;
         }
         return path;
+    }
+
+    static List<Blank> OpenBlanks()
+    {
+        List<Blank> list = new List<Blank>();
+        foreach (GameObject obj in UserData.g_currTimu.m_blankList)
+        {
+            Blank blank = obj.GetComponent<Blank>();
+            if (blank.m_status == Blank.BLANK_STATE.OPTION)
+            {
+                list.Add(blank);
+            }
+        }
+        return list;
+    }
+
+    // 像玩家一样两下点击交换方块解完一局诗词题（答案读自谜面自己的 Blank.m_txt、Block.m_str）：
+    // 有飞花方块先把它送到它的字的格子，否则把第一个没填对的格子里的方块和放着它该有的字的方块交换；
+    // 每次等交换做完（选中的方块清掉）再点下一对
+    protected void SwapUntilSolved()
+    {
+        for (List<Blank> open = OpenBlanks(); open.Count > 0; open = OpenBlanks())
+        {
+            Blank target = open[0];
+            Blank holder = open.Find(b => BlockIn(b).m_type == Block.BLOCK_TYPE.TYPE_HUA);
+            if (holder != null)
+            {
+                target = open.Find(b => b != holder && b.m_txt == BlockIn(holder).m_str);
+            }
+            else
+            {
+                holder = open.Find(b => b != target && BlockIn(b).m_str == target.m_txt);
+            }
+            Tap(PathOf(BlockIn(target).gameObject));
+            Tap(PathOf(BlockIn(holder).gameObject));
+            for (int i = 0; i < 90 && UserData.g_currTimu.m_selectedBlockList.Count > 0; i++)
+            {
+                EngineHost.Step();
+            }
+            NoErrors();
+        }
+    }
+
+    static Block BlockIn(Blank blank)
+    {
+        return blank.transform.Find("block").GetComponent<Block>();
     }
 
     protected static bool Shown(string path)

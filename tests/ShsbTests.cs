@@ -81,14 +81,10 @@ public abstract class ShsbGameTest : GameTest
         Swap(target, OpenCells().First(b => b != target && BlockText(b) == B(target).m_txt));
     }
 
-    // 一格一格换到全对，等结束对话框弹出
+    // 换到全对，等结束对话框弹出
     protected void SolveAll()
     {
-        for (int n = 0; OpenCells().Count > 0; n++)
-        {
-            Assert.True(n < 40, "the swaps fix nothing\n" + Screen());
-            Fix(OpenCells().First(b => BlockText(b) != B(b).m_txt));
-        }
+        SwapUntilSolved();
         Wait(6);
         Assert.True(Shown(Finish + "Panel2/diffLevel/v"), Screen());
     }
