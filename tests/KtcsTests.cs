@@ -166,14 +166,14 @@ public class KtcsTests : PoemPuzzleTest
     }
 
     [Fact]
-    public void SelectLevelShowsOneButtonPerUnlockedLevelOfEachGameAndBack()
+    public void SelectLevelShowsOneButtonPerUnlockedLevelOfEachGameOnTheScreenAndBack()
     {
-        PlayerPrefs.SetInt("ktcsEnableNum", 3);
+        PlayerPrefs.SetInt("ktcsEnableNum", 6);
         PlayerPrefs.SetInt("telrevanEnableNum", 2);
         StartGame();
         string[] games = { "ktcsBtn", "telrevanBtn", "wtBtn" };
         string[] titles = { "看图猜诗", "偶得佳句", "成语与诗词" };
-        int[] unlocked = { 3, 2, 1 };
+        int[] unlocked = { 6, 2, 1 };
         for (int g = 0; g < 3; g++)
         {
             Tap("Canvas/menu/" + games[g]);
@@ -182,6 +182,11 @@ public class KtcsTests : PoemPuzzleTest
             for (int i = 1; i <= unlocked[g]; i++)
             {
                 Assert.Equal(i.ToString(), TextAt("Canvas/BG/levelPanel/level" + i + "/Text"));
+                // 五列都在 1080 × 1920 的屏幕上
+                string line = Screen().Split('\n').First(l => l.StartsWith("Canvas/BG/levelPanel/level" + i + " ("));
+                int[] xy = line.Split('(', ')')[1].Split(',').Select(int.Parse).ToArray();
+                Assert.InRange(xy[0], 0, 1080);
+                Assert.InRange(xy[1], 0, 1920);
             }
             Assert.False(Shown("Canvas/BG/levelPanel/level" + (unlocked[g] + 1)));
             Assert.False(Shown("Canvas/BG/levelPanel/levelBtn"));
