@@ -7,7 +7,7 @@ public class AudioManager : MonoBehaviour {
 	AudioSource m_effectSource2;
 	AudioSource m_bgSource;
 
-	// 引擎没有 Awake，第一次用到时再加 AudioSource
+	// 第一次用到时再加 AudioSource
 	void initSources () {
 		if(m_bgSource != null) {
 			return;

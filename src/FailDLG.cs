@@ -50,5 +50,7 @@ public class FailDLG : MonoBehaviour
             SceneManager.LoadScene("SelectKeyword");
         else if (UserData.g_currTimuPara.mode == TIMU_MODE.MODE_FEIHUA)
             SceneManager.LoadScene("SelectLing");
+        else
+            SceneManager.LoadScene("StartScene");
 	}
 }

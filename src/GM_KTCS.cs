@@ -244,7 +244,7 @@ public class GM_KTCS : MonoBehaviour
         // 自动填充最后一个焦点的字
         string txt = m_currFocusBlank.m_txt;
         for(int j = 0; j < m_blockList.Count; ++j) {
-            if(m_blockList[j].GetComponent<KTCS_Block>().m_str == txt) {
+            if(m_blockList[j].activeSelf && m_blockList[j].GetComponent<KTCS_Block>().m_str == txt) {
                 m_blockList[j].GetComponent<KTCS_Block>().OnClick(); 
                 break;
             }

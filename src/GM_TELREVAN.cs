@@ -394,12 +394,12 @@ public class GM_TELREVAN : MonoBehaviour {
       return;
     }
 
-    // Clicks the first tile whose character matches the focused cell, as a tap would. The coins
-    // are charged whether or not a tile matched.
+    // Clicks the first tile still in the grid (placed tiles are inactive) whose character matches
+    // the focused cell, as a tap would. The coins are charged whether or not a tile matched.
     string dstTxt = m_currFocusBlank.m_txt;
     for(int i = 0; i < m_blockList.Count; i++)
     {
-      if(m_blockList[i].GetComponent<KTCS_Block>().m_str == dstTxt)
+      if(m_blockList[i].activeSelf && m_blockList[i].GetComponent<KTCS_Block>().m_str == dstTxt)
       {
         m_blockList[i].GetComponent<KTCS_Block>().OnClick();
         break;

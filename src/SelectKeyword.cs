@@ -103,6 +103,7 @@ public class SelectKeyword : MonoBehaviour
         List<KEYWORD> arr = new List<KEYWORD>();
         if (m_keywordList.Count == 0)
             return arr;
+        index %= (m_keywordList.Count + countForPerPage - 1) / countForPerPage;
         for (int i = index * countForPerPage; i < (index + 1) * countForPerPage && i< m_keywordList.Count; i++)
         {
             int j = i % m_keywordList.Count;
@@ -136,13 +137,14 @@ public class SelectKeyword : MonoBehaviour
             }
             else
             {
+            objButton.SetActive(true);
             Vector3 TagetPos = objButton.transform.localPosition;
             float delayTime = 0.2f + i * 0.1f;
             objButton.transform.position = GameObject.Find("Canvas/SelectKeyword/xuanwo").transform.position;
             objButton.transform.localScale = Vector3.zero;
             objButton.transform.DOScale(1, 0.5f).SetDelay(delayTime);
             objButton.transform.DOLocalMove(TagetPos, 0.5f).SetDelay(delayTime);
-            if (i == kwPanel.childCount - 1)
+            if (i == rows.Count - 1)
             {
                 objButton.transform.DOLocalMove(TagetPos, 0.5f).SetDelay(delayTime).OnComplete(() =>
                 {

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using UnityEngine;
@@ -163,6 +164,23 @@ public abstract class GameTest : IDisposable
             }
             NoErrors();
         }
+    }
+
+    // 来回换两个放哪边都不对的方块，直到失败对话框出来
+    protected void RunOutOfSteps(int swaps)
+    {
+        List<Blank> open = OpenBlanks();
+        Blank[] pair = (from a in open from b in open
+                        where a != b && new[] { BlockIn(a).m_str, BlockIn(b).m_str }.All(t => t != a.m_txt && t != b.m_txt)
+                        select new[] { a, b }).First();
+        for (int i = 0; i < swaps; i++)
+        {
+            Tap(PathOf(BlockIn(pair[0]).gameObject));
+            Tap(PathOf(BlockIn(pair[1]).gameObject));
+            Wait(1);
+        }
+        Wait(2);
+        Assert.True(Shown("Canvas/scpp/FAIL_DLG/restartBtn"), Screen());
     }
 
     static Block BlockIn(Blank blank)

@@ -87,13 +87,27 @@ public class KtcsTests : PoemPuzzleTest
         Assert.Equal("45", TextAt(Jinbi));
         Assert.Equal(45, PlayerPrefs.GetInt("money"));
 
+        // 焦点格的字错放进另一格后，提示只用宫格里还在的字块
+        KTCS_Blank focus = Focus();
+        KTCS_Blank other = Cells().First(c => c.m_block == null && !c.m_bOK && c != focus && c.m_txt != focus.m_txt);
+        Tap(PathOf(other.gameObject));
+        TapTile(focus.m_txt);
+        Assert.Same(focus, Focus());
+        bool spare = Tiles().Any(t => t.m_str == focus.m_txt);
+        Tap("Canvas/BG/toolPanel/tipBtn");
+        Wait(0.2f);
+        Assert.Equal(spare ? focus.m_txt : "", CellText(focus));
+        Assert.Equal(focus.m_txt, CellText(other));
+        Tap(PathOf(other.gameObject));
+        Assert.Equal(tiles, Tiles().Count + Cells().Count(c => c.m_block != null));
+
         FillRest();
         Wait(1f);
         Assert.False(Shown("Canvas/ktcs/FINISH_DLG"));
         Wait(2.5f);
         Assert.Equal("关卡：1", TextAt(Dlg + "Panel1/Text"));
         Assert.Equal("获得金币：5", TextAt(Dlg + "Panel1/coinTxt"));
-        Assert.Equal(50, PlayerPrefs.GetInt("money"));
+        Assert.Equal(45, PlayerPrefs.GetInt("money"));
         Assert.Equal(2, PlayerPrefs.GetInt("ktcsEnableNum"));
 
         Tap(Dlg + "detailBtn");

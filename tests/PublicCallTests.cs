@@ -6,7 +6,7 @@ using Xunit;
 public class PublicCallTests : RoundPlayTest
 {
     [Fact]
-    public void ShangxiRoundFinishShowsReturnInsteadOfNextAndSavesNothing()
+    public void ShangxiRoundFinishShowsReturnInsteadOfNextAndSavesNothingAndFailBackGoesToStart()
     {
         StartGame();
         UserData.g_currTimuPara.mode = TIMU_MODE.MODE_SHANGXI;
@@ -25,6 +25,12 @@ public class PublicCallTests : RoundPlayTest
         Tap(Finish + "/returnBtn");
         Wait(1);
         Assert.True(Shown("Canvas/menu/shsbBtn"));
+
+        Open("GameScene");
+        RunOutOfSteps(UserData.g_currTimu.m_bushu);
+        Tap("Canvas/scpp/FAIL_DLG/backBtn");
+        Wait(1);
+        Assert.True(Shown("Canvas/menu/shsbBtn"), Screen());
     }
 
     [Fact]

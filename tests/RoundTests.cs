@@ -83,19 +83,6 @@ public class RoundTests : ShsbGameTest
         Assert.Equal(0, UserDBHandler.getFinishedSHSBGatherNum(1));
     }
 
-    // 来回换两个放哪边都不对的方块，直到失败对话框出来
-    void RunOutOfSteps(int swaps)
-    {
-        List<GameObject> open = OpenCells();
-        var pairs = from a in open from b in open
-                    where a != b && new[] { BlockText(a), BlockText(b) }.All(t => t != B(a).m_txt && t != B(b).m_txt)
-                    select new[] { a, b };
-        GameObject[] pair = pairs.First();
-        for (int i = 0; i < swaps; i++) Swap(pair[0], pair[1]);
-        Wait(2);
-        Assert.True(Shown(Fail + "restartBtn"), Screen());
-    }
-
     [Fact]
     public void MoreDifficultReplaysThePoemHarderWithoutPrizeAndPaysMore()
     {

@@ -116,7 +116,7 @@ public class ShsbTests : ShsbGameTest
     }
 
     [Fact]
-    public void KeywordPickerPagesThroughTheBookAndAKeywordOpensItsPoem()
+    public void KeywordPickerPagesRoundTheBookAndAKeywordOpensItsPoem()
     {
         OpenBook(1);
         Dictionary<string, string[]> words = BookWords(1);
@@ -131,8 +131,11 @@ public class ShsbTests : ShsbGameTest
         Assert.Equal(all.OrderBy(w => w), page1.Concat(page2).OrderBy(w => w));
         Assert.False(Shown(Kw + "5"));
 
-        string word = TextAt(Kw + "1/Text");
-        PlayKeyword(Kw + "1");
+        Wait(2);            // 短页之后又从第一页起，八个按钮都能点
+        Tap("Canvas/SelectKeyword/exchangeBtn");
+        Assert.Equal(page1, ShownKeywords());
+        string word = TextAt(Kw + "8/Text");
+        PlayKeyword(Kw + "8");
         string timuID = words.First(p => p.Value.Contains(word)).Key;
         string board = string.Concat(Round.m_lineList.SelectMany(l => l.GetComponent<Line>().m_blankList).Select(b => B(b).m_txt));
         Assert.Equal(DBHandler.getTimu(timuID).content.Replace("|", ""), board);
@@ -154,7 +157,7 @@ public class ShsbTests : ShsbGameTest
     }
 
     [Fact]
-    public void FinishDialogNextLeadsToTheRestOfTheBookAndItsLastPoemSaysAllDone()
+    public void FinishDialogNextLeadsToTheRestOfTheBookAndItsLastPoemSaysAllDoneThenAnotherBookOpens()
     {
         OpenBook(5);
         Dictionary<string, string[]> words = BookWords(5);
@@ -184,5 +187,8 @@ public class ShsbTests : ShsbGameTest
         Go("Canvas/SelectKeyword/backBtn");
         Assert.Equal("2/2", TextAt(CardOf(5) + "/count"));
         Assert.Equal(2, UserDBHandler.getFinishedSHSBGatherNum(5));
+        Tap(CardOf(2));
+        Assert.Equal("第二幕 成长", TextAt("Canvas/SelectKeyword/Title"));
+        Assert.Equal(8, ShownKeywords().Count);
     }
 }
