@@ -14,6 +14,8 @@ using Xunit;
 
 public abstract class GameTest : IDisposable
 {
+    protected const string Fail = "Canvas/scpp/FAIL_DLG/";
+
     protected readonly string m_dataDir;
 
     protected GameTest()
@@ -180,7 +182,7 @@ public abstract class GameTest : IDisposable
             Wait(1);
         }
         Wait(2);
-        Assert.True(Shown("Canvas/scpp/FAIL_DLG/restartBtn"), Screen());
+        Assert.True(Shown(Fail + "restartBtn"), Screen());
     }
 
     static Block BlockIn(Blank blank)

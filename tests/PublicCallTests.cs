@@ -28,7 +28,7 @@ public class PublicCallTests : RoundPlayTest
 
         Open("GameScene");
         RunOutOfSteps(UserData.g_currTimu.m_bushu);
-        Tap("Canvas/scpp/FAIL_DLG/backBtn");
+        Tap(Fail + "backBtn");
         Wait(1);
         Assert.True(Shown("Canvas/menu/shsbBtn"), Screen());
     }

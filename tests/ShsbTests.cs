@@ -13,7 +13,6 @@ public abstract class ShsbGameTest : GameTest
     protected const string Coins = "Canvas/BG/topPanel/userInfoRect/jinbi/Text";
     protected const string Box = "Canvas/messageBox/rect/";
     protected const string Finish = "Canvas/scpp/FINISH_DLG/";
-    protected const string Fail = "Canvas/scpp/FAIL_DLG/";
     protected const string Prize = "Canvas/prize_container/prize_item";
 
     // 换场景的点按：新场景的 Start 在下一帧
