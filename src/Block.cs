@@ -63,6 +63,8 @@ public class Block : MonoBehaviour
     public void setBlockType(BLOCK_TYPE t)
     {
         m_type = t;
+        // A spin left from an earlier type is stopped first.
+        gameObject.transform.Find("magicImg").DOKill();
 
         if (m_type == BLOCK_TYPE.TYPE_NORMAL)
         {

@@ -402,7 +402,9 @@ public class DBHandler
             openDB();
         }
         m_sql.OpenConnection();
-        return m_sql.getSHSHGatherNum(gather_index);
+        int num = m_sql.getSHSHGatherNum(gather_index);
+        m_sql.CloseConnection();
+        return num;
     }
 
 
@@ -417,7 +419,9 @@ public class DBHandler
             openDB();
         }
         m_sql.OpenConnection();
-        return m_sql.getFeiHuaGatherNum();
+        int num = m_sql.getFeiHuaGatherNum();
+        m_sql.CloseConnection();
+        return num;
     }
 
     public static RAW_KTCS_TIMU_DATA getKTCSTimu(int passNum)

@@ -288,7 +288,7 @@ public class Global {
 			}
 			finnalVal++;
 		}
-        return arrTypeName[finnalVal-1];
+        return arrTypeName[Mathf.Max(finnalVal-1, 0)];
 	}
 
 	public static bool checkMarketComment() {

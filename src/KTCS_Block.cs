@@ -54,6 +54,12 @@ public class KTCS_Block : MonoBehaviour {
             this.gameObject.SetActive(false);
             ziObj.transform.DOMove(target, 0.1f).OnComplete(() => {
                 GameObject.Destroy(ziObj);
+                if (blank.m_block != null)
+                {
+                    // 飞行中又点了别的字块，它先落进了这一格：这个字块回到宫格
+                    this.gameObject.SetActive(true);
+                    return;
+                }
                 blank.bindBlock(this);
                 if (UserData.g_currPassInfo.gameName == "KTCS")
                 {

@@ -48,6 +48,7 @@ public class KTCS_FinishDLG : MonoBehaviour {
       if(UserData.g_ktcsEnableNum < 123) {
         UserData.g_ktcsEnableNum++;
       } else {
+        UserData.g_ktcsEnableNum++;   // 记为 124：123 关都已通过，重玩第 123 关不再算首次通关
         CommonUI.showMessageBoxSure("看图猜诗 123关全部完成", Global.noHandle);
       }
 

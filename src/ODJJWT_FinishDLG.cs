@@ -46,6 +46,7 @@ public class ODJJWT_FinishDLG : MonoBehaviour
             }
             else
             {
+                UserData.g_cyscEnableNum++;   // 记为 101：100 关都已通过，重玩第 100 关不再算首次通关
                 CommonUI.showMessageBoxSure("成语与诗词 100关全部完成", new MessageBoxHandler(Global.noHandle));
             }
 

@@ -28,6 +28,7 @@ public class SQLiteHelper
         catch (System.Exception e)
         {
             Debug.Log(e.Message);
+            dbConnection = null;    // OpenConnection 会再试着打开
         }
     }
 
@@ -246,14 +247,18 @@ public class SQLiteHelper
     {
         string queryString = string.Format("select * from {0} where {1} =  {2}",table,fieldName,value);
         SqliteDataReader data = ExecuteQuery(queryString);
-        return data.Read();
+        bool exist = data.Read();
+        data.Close();
+        return exist;
     }
 
     //insert into mytable values(values[0],values[1],...);
     public SqliteDataReader InsertValues(string tableName, string[] values)
     {
         //is the number of values equal to the number of fields?
-        int fieldCount = ReadFullTable(tableName).FieldCount;
+        SqliteDataReader fullTable = ReadFullTable(tableName);
+        int fieldCount = fullTable.FieldCount;
+        fullTable.Close();
         if (values.Length != fieldCount)
         {
             throw new SqliteException("values.Length!=fieldCount");
@@ -373,6 +378,7 @@ public class SQLiteHelper
         {
             num = data.GetInt32(data.GetOrdinal("shshnum"));
         }
+        data.Close();
         return num;
     }
 
@@ -385,6 +391,7 @@ public class SQLiteHelper
         {
             num = data.GetInt32(data.GetOrdinal("feihuanum"));
         }
+        data.Close();
         return num;
     }
 
@@ -397,6 +404,7 @@ public class SQLiteHelper
         {
             num = data.GetInt32(data.GetOrdinal("feihuanum"));
         }
+        data.Close();
         return num;
     }
     
@@ -410,6 +418,7 @@ public class SQLiteHelper
         {
             num = data.GetInt32(data.GetOrdinal("shshnum"));
         }
+        data.Close();
         return num;
     }
 

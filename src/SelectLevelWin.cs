@@ -12,15 +12,15 @@ public class SelectLevelWin : MonoBehaviour {
 		int enableNum = 0;
 		if(UserData.g_currPassInfo.gameName == "KTCS") {
 			title = "看图猜诗";
-			enableNum = UserData.g_ktcsEnableNum;
+			enableNum = Mathf.Min(UserData.g_ktcsEnableNum, 123);   // 全部通过后计数多 1
 			m_sceneName = "gm_ktcs";
 		} else if(UserData.g_currPassInfo.gameName == "TELREVAN") {
 			title = "偶得佳句";
-			enableNum = UserData.g_telrevanEnableNum;
+			enableNum = Mathf.Min(UserData.g_telrevanEnableNum, 200);
 			m_sceneName = "gm_telrevan";
 		} else if(UserData.g_currPassInfo.gameName == "WT") {
 			title = "成语与诗词";
-			enableNum = UserData.g_cyscEnableNum;
+			enableNum = Mathf.Min(UserData.g_cyscEnableNum, 100);
 			m_sceneName = "gm_wt";
 		}
 		gameObject.transform.Find("BG/titleText").GetComponent<Text>().text = title;

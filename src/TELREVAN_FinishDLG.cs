@@ -48,6 +48,7 @@ public class TELREVAN_FinishDLG : MonoBehaviour {
       if(UserData.g_telrevanEnableNum < 200) {
         UserData.g_telrevanEnableNum++;
       } else {
+        UserData.g_telrevanEnableNum++;   // 记为 201：200 关都已通过，重玩第 200 关不再算首次通关
         CommonUI.showMessageBoxSure("偶得佳句 200关全部完成", Global.noHandle);
       }
 

@@ -595,13 +595,13 @@ public class Timu : MonoBehaviour
         }
 
         GameObject finishTextItem = Resources.Load( "prefabs/scpp/finishTextItem" ) as GameObject; 
-        finishTextItem.transform.position = new Vector3( -5f, -1.5f, 0.0f );
+        Vector3 startPos = new Vector3( -5f, -1.5f, 0.0f );     // 只给克隆体，不改预制体本身
 
         GameObject miscMainPanle = GameObject.Find( "Canvas/BG/miscPanel/mainRect" );
         for( int i = 0; i < m_blankList.Count; i++ )
         {
             GameObject justFinishTextItem = GameObject.Instantiate( finishTextItem,
-                                                                    finishTextItem.transform.position,
+                                                                    startPos,
                                                                     Quaternion.Euler( 0, 0, 0 ),
                                                                     miscMainPanle.transform );
             justFinishTextItem.GetComponent<Text>().text = m_blankList[ i ].GetComponent<Blank>().m_txt;

@@ -146,6 +146,10 @@ public class UserDBHandler
 
     public static void cleanUserData()
     {
+        if (m_sql == null)
+        {
+            openDB();
+        }
         m_sql.OpenConnection();
         m_sql.ExecuteQuery("delete from  user_finish_feihua");
         m_sql.ExecuteQuery("delete from  user_finish_shsb");
@@ -387,6 +391,7 @@ public class UserDBHandler
 
             list.Add(item);
         }
+        m_sql.CloseConnection();
 
         return list;
     }
@@ -398,7 +403,9 @@ public class UserDBHandler
             openDB();
         }
         m_sql.OpenConnection();
-        return m_sql.getFinishedSHSHGatherNum(gather_index);
+        int num = m_sql.getFinishedSHSHGatherNum(gather_index);
+        m_sql.CloseConnection();
+        return num;
 
     }
 
@@ -409,7 +416,9 @@ public class UserDBHandler
             openDB();
         }
         m_sql.OpenConnection();
-        return m_sql.getFinishedFeiHuaGatherNum();
+        int num = m_sql.getFinishedFeiHuaGatherNum();
+        m_sql.CloseConnection();
+        return num;
 
     }
 

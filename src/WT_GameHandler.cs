@@ -145,7 +145,7 @@ public class WT_GameHandler : MonoBehaviour
                 int startX = 0;
                 if (hor == 1)
                 {
-                    startX = Random.Range(0, 100) % (GRID_LEN - m_terms[i].m_tileList.Count);
+                    startX = Random.Range(0, 100) % (GRID_LEN - m_terms[i].m_tileList.Count + 1);
                 }
                 else
                 {
@@ -711,6 +711,7 @@ public class WT_GameHandler : MonoBehaviour
 
         updateMoneyDisplay();
         debugInfoForGrid();
+        CancelInvoke("OnTime");     // renew 再来一次时不叠加计时
         InvokeRepeating("OnTime", 0f, 1f);
     }
 
@@ -721,6 +722,10 @@ public class WT_GameHandler : MonoBehaviour
     private void initTreasureSystem()
     {
         GameObject tem = GameObject.Find("Canvas/BG/treasurePanel/Treasure");
+        if (m_treasure != null && m_treasure.transform.parent == tem.transform.parent)
+        {
+            Destroy(m_treasure);    // renew 时去掉上一题留在宝物面板上的宝物（绑过字块的随字块销毁，领走的飞完自毁）
+        }
         m_treasure = Instantiate(tem);
         m_treasure.transform.localPosition = tem.transform.localPosition;
         m_treasure.transform.SetParent(tem.transform.parent);

@@ -154,14 +154,14 @@ public class KtcsTests : PoemPuzzleTest
         Wait(3.5f);
         Assert.Equal("看图猜诗 123关全部完成", TextAt("Canvas/messageBox/rect/Text"));
         Assert.Equal("获得金币：5", TextAt(Dlg + "Panel1/coinTxt"));
-        Assert.Equal(123, PlayerPrefs.GetInt("ktcsEnableNum"));
+        Assert.Equal(124, PlayerPrefs.GetInt("ktcsEnableNum"));
         Tap(Dlg + "nextBtn");
         Wait(0.1f);
         Assert.Equal("看图猜诗   第123关", TextAt(PassNum));
     }
 
     [Fact]
-    public void KtcsHintWithTooFewCoinsSaysSoAndGivenCellIgnoresTaps()
+    public void KtcsHintWithTooFewCoinsSaysSoGivenCellIgnoresTapsAndAQuickSecondTapKeepsItsTile()
     {
         PlayerPrefs.SetInt("money", 4);
         Play("Canvas/menu/ktcsBtn", 1);
@@ -177,6 +177,16 @@ public class KtcsTests : PoemPuzzleTest
         Tap(PathOf(given.gameObject));
         Assert.Same(cell, Focus());
         Assert.Equal(given.m_txt, CellText(given));
+
+        // 第一个字块还在飞向焦点格时点第二个：格里是第一个字，第二个留在宫格
+        int tiles = Tiles().Count;
+        KTCS_Block first = Tiles()[0], second = Tiles()[1];
+        Tap(PathOf(first.gameObject));
+        Tap(PathOf(second.gameObject));
+        Wait(0.2f);
+        Assert.Equal(first.m_str, CellText(cell));
+        Assert.True(second.gameObject.activeSelf);
+        Assert.Equal(tiles, Tiles().Count + Cells().Count(c => c.m_block != null));
     }
 
     [Fact]

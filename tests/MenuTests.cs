@@ -71,6 +71,7 @@ public class MenuTests : RoundPlayTest
     [Fact]
     public void TestPanelAutoTestPlaysKeywordAndFeihuaRoundsByThemselvesAndClearingEmptiesTheUserData()
     {
+        UserDBHandler.cleanUserData(); // 用户库还没打开时也能清
         PlayerPrefs.SetInt("money", 10000);
         StartGame();
         Tap("Canvas/menu/testBtn");

@@ -121,6 +121,7 @@ public class PublicCallTests : RoundPlayTest
         Assert.Equal("1两白银, 5文铜钱", Global.g_coinChangeToDisplayTxt(1005, false));
         Assert.Equal("1两黄金, 1文铜钱", Global.g_coinChangeToDisplayTxt(10001, false));
 
+        Assert.Equal("初学乍练", Global.g_knumChangeToDisplayTxt(0));
         Assert.Equal("初学乍练", Global.g_knumChangeToDisplayTxt(1));
         Assert.Equal("初学乍练", Global.g_knumChangeToDisplayTxt(20));
         Assert.Equal("略知一二", Global.g_knumChangeToDisplayTxt(21));

@@ -97,4 +97,33 @@ public class TelrevanTests : PoemPuzzleTest
         Assert.Equal("获得金币：5", TextAt(Dlg + "Panel1/coinTxt"));
         Assert.Equal(2, PlayerPrefs.GetInt("telrevanEnableNum"));
     }
+
+    [Fact]
+    public void TelrevanLastLevelPaysAndSaysAllDoneOnceAndItsReplayPaysNothing()
+    {
+        PlayerPrefs.SetInt("telrevanEnableNum", 200);
+        PlayerPrefs.SetInt("bool_market", 1); // 已评过分：不会再弹评分框
+        Play("Canvas/menu/telrevanBtn", 200);
+        FillRest();
+        Wait(3.5f);
+        Assert.Equal("偶得佳句 200关全部完成", TextAt("Canvas/messageBox/rect/Text"));
+        Assert.Equal("获得金币：5", TextAt(Dlg + "Panel1/coinTxt"));
+        Tap("Canvas/messageBox/rect/sureBtn");
+        Tap(Dlg + "nextBtn");
+        Wait(0.1f);
+        Assert.Equal("偶得佳句   第200关", TextAt(PassNum));
+        FillRest();
+        Wait(3.5f);
+        Assert.Equal("获得金币：0", TextAt(Dlg + "Panel1/coinTxt"));
+        Assert.False(Shown("Canvas/messageBox"));
+        Assert.Equal(55, PlayerPrefs.GetInt("money"));
+
+        // 选关界面仍到第 200 关为止
+        Tap(Dlg + "returnBtn");
+        Wait(0.1f);
+        Tap("Canvas/menu/telrevanBtn");
+        Wait(0.1f);
+        Assert.True(Shown("Canvas/BG/levelPanel/level200"));
+        Assert.False(Shown("Canvas/BG/levelPanel/level201"));
+    }
 }
