@@ -41,6 +41,10 @@ public class SQLiteHelper
     //query queryString
     public SqliteDataReader ExecuteQuery(string queryString)
     {
+        if (dataReader != null)
+        {
+            dataReader.Close();     // 上一条查询的 reader 不再用了，换掉前先关上
+        }
         dbCommand = dbConnection.CreateCommand();
         dbCommand.CommandText = queryString;
         dataReader = dbCommand.ExecuteReader();
@@ -247,18 +251,14 @@ public class SQLiteHelper
     {
         string queryString = string.Format("select * from {0} where {1} =  {2}",table,fieldName,value);
         SqliteDataReader data = ExecuteQuery(queryString);
-        bool exist = data.Read();
-        data.Close();
-        return exist;
+        return data.Read();
     }
 
     //insert into mytable values(values[0],values[1],...);
     public SqliteDataReader InsertValues(string tableName, string[] values)
     {
         //is the number of values equal to the number of fields?
-        SqliteDataReader fullTable = ReadFullTable(tableName);
-        int fieldCount = fullTable.FieldCount;
-        fullTable.Close();
+        int fieldCount = ReadFullTable(tableName).FieldCount;
         if (values.Length != fieldCount)
         {
             throw new SqliteException("values.Length!=fieldCount");
@@ -378,7 +378,6 @@ public class SQLiteHelper
         {
             num = data.GetInt32(data.GetOrdinal("shshnum"));
         }
-        data.Close();
         return num;
     }
 
@@ -391,7 +390,6 @@ public class SQLiteHelper
         {
             num = data.GetInt32(data.GetOrdinal("feihuanum"));
         }
-        data.Close();
         return num;
     }
 
@@ -404,7 +402,6 @@ public class SQLiteHelper
         {
             num = data.GetInt32(data.GetOrdinal("feihuanum"));
         }
-        data.Close();
         return num;
     }
     
@@ -418,7 +415,6 @@ public class SQLiteHelper
         {
             num = data.GetInt32(data.GetOrdinal("shshnum"));
         }
-        data.Close();
         return num;
     }
 
