@@ -24,8 +24,8 @@ public class ODJJWT_FinishDLG : MonoBehaviour
 
     public void displayInfo()
     {
-        GameObject label1 = gameObject.transform.Find("BG/Panel1/Text").gameObject;
-        label1.GetComponent<Text>().text = string.Format("关卡：{0}", UserData.g_currPassInfo.passNum);
+        GameObject passLabel = gameObject.transform.Find("BG/Panel1/Text").gameObject;
+        passLabel.GetComponent<Text>().text = string.Format("关卡：{0}", UserData.g_currPassInfo.passNum);
 
         string str = "\r\n\r\n";
 
@@ -34,8 +34,8 @@ public class ODJJWT_FinishDLG : MonoBehaviour
         str += string.Format("{0}[{1}]", m_poemData.author, m_poemData.age)+"\r\n\r\n";
         str += m_poemData.content;
 
-        GameObject label2 = gameObject.transform.Find("BG/Panel2/content").gameObject;
-        label2.GetComponent<Text>().text = str;
+        GameObject contentLabel = gameObject.transform.Find("BG/Panel2/content").gameObject;
+        contentLabel.GetComponent<Text>().text = str;
 
         //金币处理
         if (UserData.g_currPassInfo.passNum == UserData.g_cyscEnableNum)
@@ -47,7 +47,7 @@ public class ODJJWT_FinishDLG : MonoBehaviour
             else
             {
                 UserData.g_cyscEnableNum++;   // 记为 101：100 关都已通过，重玩第 100 关不再算首次通关
-                CommonUI.showMessageBoxSure("成语与诗词 100关全部完成", new MessageBoxHandler(Global.noHandle));
+                CommonUI.showMessageBoxSure("成语与诗词 100关全部完成", Global.noHandle);
             }
 
             UserData.g_money += 5;
@@ -97,8 +97,8 @@ public class ODJJWT_FinishDLG : MonoBehaviour
 
     public void OnShowDetail()
     {
-        GameObject obj = Global.g_createPrefabWnd("poemDetailWin");
-        obj.GetComponent<PoemDetailWin>().showPoem(m_poemData,false);
+        GameObject detailWin = Global.g_createPrefabWnd("poemDetailWin");
+        detailWin.GetComponent<PoemDetailWin>().showPoem(m_poemData,false);
 
     }
 

@@ -50,18 +50,18 @@ public class PrizeItem : MonoBehaviour {
 			gameObject.transform.localPosition = new Vector3 (215, 900, 0);
 
 			//随机找一个没点击完的句子，找它的tip按钮
-			List<GameObject> list = new List<GameObject> ();
+			List<GameObject> unfinishedList = new List<GameObject> ();
 			for (int i = 0; i < UserData.g_currTimu.m_sentenceList.Count; i ++) {
 					if (UserData.g_currTimu.m_sentenceList [i].GetComponent<Sentence> ().checkFinish () == false) {
-							list.Add(UserData.g_currTimu.m_sentenceList[i]);
+							unfinishedList.Add(UserData.g_currTimu.m_sentenceList[i]);
 					}
 			}
-			int index = Random.Range (0, list.Count);
-			GameObject s = list [index];
-			Vector3 target = s.transform.Find ("tipBtn").transform.position + new Vector3 (-0.5f,0,0);
+			int index = Random.Range (0, unfinishedList.Count);
+			GameObject sentence = unfinishedList [index];
+			Vector3 target = sentence.transform.Find ("tipBtn").transform.position + new Vector3 (-0.5f,0,0);
 			gameObject.transform.position = target + new Vector3 (0, 10, 0);
 			gameObject.transform.DOMove (target, 0.8f);
-			m_relatedSentence = s;
+			m_relatedSentence = sentence;
 
 			InvokeRepeating("OnTime",0.0f,1.0f);
 	}

@@ -55,8 +55,8 @@ public class WT_GM : MonoBehaviour
         m_gm.updateMoneyDisplay();
 
         costTextObj.transform.SetAsFirstSibling();
-        costTextObj.transform.DOLocalMoveY(costTextObj.transform.localPosition.y + 50, 1f).OnComplete(new TweenCallback(() => {
-            Destroy(costTextObj); }));
+        costTextObj.transform.DOLocalMoveY(costTextObj.transform.localPosition.y + 50, 1f).OnComplete(() => {
+            Destroy(costTextObj); });
 
     }
 

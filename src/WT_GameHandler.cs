@@ -111,7 +111,7 @@ public class WT_GameHandler : MonoBehaviour
 
     private bool placeTerms(bool bAllHorPlace = false)
     {
-        bool brs = true;
+        bool bAllPlaced = true;
         //grid 清空
         for (int y = 0; y < GRID_LEN; y++)
         {
@@ -128,7 +128,7 @@ public class WT_GameHandler : MonoBehaviour
             {
                 continue;
             }
-            bool brt = false;
+            bool bPlaced = false;
             for (int time = 0; time < 20; time++)
             {
                 int dir = Random.Range(0, 100) % 3;
@@ -151,20 +151,20 @@ public class WT_GameHandler : MonoBehaviour
                 {
                     startX = Random.Range(0, 100) % GRID_LEN;
                 }
-                brt = placeOneTerm(m_terms[i], startX, hor);
-                if (brt)
+                bPlaced = placeOneTerm(m_terms[i], startX, hor);
+                if (bPlaced)
                 {
                     break;
                 }
             }
 
-            if (brt == false)
+            if (bPlaced == false)
             {
-                brs = false;
+                bAllPlaced = false;
                 break;
             }
         }
-        return brs;
+        return bAllPlaced;
     }
 
     bool placeOneTerm(TERM te, int startX, int hor)
@@ -185,7 +185,7 @@ public class WT_GameHandler : MonoBehaviour
             }
         }
         
-        List<Vector2Int> iTemList = new List<Vector2Int>();
+        List<Vector2Int> placedCells = new List<Vector2Int>();
         for (int i = 0; i < temTileList.Count; i++)
         {
             int x = startX;
@@ -200,15 +200,15 @@ public class WT_GameHandler : MonoBehaviour
                 if (m_grid[y, x] == null)
                 {
                     m_grid[y, x] = temTileList[i];
-                    iTemList.Add(new Vector2Int(x, y));
+                    placedCells.Add(new Vector2Int(x, y));
                     break;
                 }
             }
             if (y >= GRID_LEN)
             {
-                for (int j = 0; j < iTemList.Count; j++)
+                for (int j = 0; j < placedCells.Count; j++)
                 {
-                    m_grid[iTemList[j].y, iTemList[j].x] = null;
+                    m_grid[placedCells[j].y, placedCells[j].x] = null;
                 }
                 return false;
             }
@@ -219,25 +219,25 @@ public class WT_GameHandler : MonoBehaviour
     public void showPlacedTiles()
     {
         int validHorNum = 0;
-        bool firstNum = true;
+        bool bFirstHor = true;
         int firstHor = 0;
         for(int i=0;i< GRID_LEN;i++)
         {
             if(m_grid[0, i] != null)
             {
-                if(firstNum)
+                if(bFirstHor)
                 {
                     firstHor = i;
-                    firstNum = false;
+                    bFirstHor = false;
                 }
                 validHorNum++;
             }
         }
-        int scale = 80;
-        int deta = (int)(scale * ((8.0f - validHorNum) / 2.0f));
+        int tileW = Tile.TILE_W;
+        int deta = (int)(tileW * ((GRID_LEN - validHorNum) / 2.0f));
         
         Vector2 startPos = new Vector2(-320 + deta, -340);
-        Vector2 offset = new Vector2(scale / 2, scale / 2);
+        Vector2 offset = new Vector2(tileW / 2, tileW / 2);
 
         for (int y=0;y< GRID_LEN;y++)
         {
@@ -245,7 +245,7 @@ public class WT_GameHandler : MonoBehaviour
             {
                 if(m_grid[y,x] != null)
                 {
-                    m_grid[y, x].transform.localPosition = new Vector2((x - firstHor) * scale, y * scale) + offset + startPos;
+                    m_grid[y, x].transform.localPosition = new Vector2((x - firstHor) * tileW, y * tileW) + offset + startPos;
                     m_grid[y, x].GetComponent<Tile>().m_gridPos = new Vector2Int(x, y);
                 }
             }
@@ -480,17 +480,16 @@ public class WT_GameHandler : MonoBehaviour
 
             if(thr == -1)
             {
-                thr = 8;
+                thr = GRID_LEN;
             }
             if (fir != -1 && sec != -1 && sec > fir && thr > sec)
             {
-                int beginLine = sec;
                 int deta = sec - fir;
-                for (int y = beginLine; y < thr; y++)
+                for (int y = sec; y < thr; y++)
                 {
                     if (forActionOrData == 1)
                     {
-                        m_grid[y, x].transform.DOLocalMoveY(m_grid[y, x].transform.localPosition.y - (80 * deta), 0.5f);
+                        m_grid[y, x].transform.DOLocalMoveY(m_grid[y, x].transform.localPosition.y - (Tile.TILE_W * deta), 0.5f);
                     }
                     else if (forActionOrData == 2)
                     {
@@ -576,8 +575,8 @@ public class WT_GameHandler : MonoBehaviour
         Vector3Int startPos = new Vector3Int(-300, 60, 0);
         int num = 0;
 
-        int column = 40;
-        int hor = 50;
+        int blankW = 40;
+        int lineH = 50;
         int line_current = 0;
         int leftNum = 0;
         
@@ -601,7 +600,7 @@ public class WT_GameHandler : MonoBehaviour
                 {
                     maxLeftNum = leftNum;
                 }
-                m_terms[i].m_blankList[j].transform.localPosition = startPos + new Vector3Int(column * leftNum, hor * line_current * -1, 0);
+                m_terms[i].m_blankList[j].transform.localPosition = startPos + new Vector3Int(blankW * leftNum, lineH * line_current * -1, 0);
                 num++;
             }
             num += nSpan;
@@ -614,7 +613,7 @@ public class WT_GameHandler : MonoBehaviour
             for (int j = 0; j < m_terms[i].m_blankList.Count; j++)
             {
                 nIndex++;
-                m_terms[i].m_blankList[j].transform.localPosition += new Vector3Int((int)(offset * column), 0, 0);
+                m_terms[i].m_blankList[j].transform.localPosition += new Vector3Int((int)(offset * blankW), 0, 0);
                 m_terms[i].m_blankList[j].transform.localScale = Vector3.zero;
 
                 m_terms[i].m_blankList[j].transform.DOScale(1.0f, 0.8f).SetDelay(nIndex * 0.03f);
@@ -721,14 +720,14 @@ public class WT_GameHandler : MonoBehaviour
 
     private void initTreasureSystem()
     {
-        GameObject tem = GameObject.Find("Canvas/BG/treasurePanel/Treasure");
-        if (m_treasure != null && m_treasure.transform.parent == tem.transform.parent)
+        GameObject treasureTemplate = GameObject.Find("Canvas/BG/treasurePanel/Treasure");
+        if (m_treasure != null && m_treasure.transform.parent == treasureTemplate.transform.parent)
         {
             Destroy(m_treasure);    // renew 时去掉上一题留在宝物面板上的宝物（绑过字块的随字块销毁，领走的飞完自毁）
         }
-        m_treasure = Instantiate(tem);
-        m_treasure.transform.localPosition = tem.transform.localPosition;
-        m_treasure.transform.SetParent(tem.transform.parent);
+        m_treasure = Instantiate(treasureTemplate);
+        m_treasure.transform.localPosition = treasureTemplate.transform.localPosition;
+        m_treasure.transform.SetParent(treasureTemplate.transform.parent);
         m_treasure.transform.localScale = new Vector3(1, 1, 1);
 
         m_treasure.GetComponent<Treasure>().initPrize(2);
@@ -766,9 +765,9 @@ public class WT_GameHandler : MonoBehaviour
         float timeDelay = 0.05f;
 
         int num = 0;
-        for (int x = 0; x < 8; x++)
+        for (int x = 0; x < GRID_LEN; x++)
         {
-            for (int y = 0; y < 8; y++)
+            for (int y = 0; y < GRID_LEN; y++)
             {
                 if (m_grid[y, x] != null)
                 {
@@ -792,29 +791,29 @@ public class WT_GameHandler : MonoBehaviour
 
     private void optimizeGrid()
     {
-        GameObject[,] item = new GameObject[8, 8];
-        for (int x = 0; x < 8; x++)
+        GameObject[,] newGrid = new GameObject[GRID_LEN, GRID_LEN];
+        for (int x = 0; x < GRID_LEN; x++)
         {
-            for (int y = 0; y < 8; y++)
+            for (int y = 0; y < GRID_LEN; y++)
             {
-                item[y, x] = null;
+                newGrid[y, x] = null;
             }
         }
 
         //移除全空行，保留行首集中
         int lineIndex = 0;
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < GRID_LEN; i++)
         {
-            bool num0 = true;
-            for (int j = 0; j < 8; j++)
+            bool bEmpty = true;
+            for (int j = 0; j < GRID_LEN; j++)
             {
                 if (m_grid[j, i] != null)
                 {
-                    item[j, lineIndex] = m_grid[j, i];
-                    num0 = false;
+                    newGrid[j, lineIndex] = m_grid[j, i];
+                    bEmpty = false;
                 }
             }
-            if (num0 == false)
+            if (bEmpty == false)
             {
                 lineIndex++;
             }
@@ -822,12 +821,12 @@ public class WT_GameHandler : MonoBehaviour
 
         int lineNum = lineIndex;
 
-        int offset = (8 - lineNum) / 2;
+        int offset = (GRID_LEN - lineNum) / 2;
 
         //清理grid
-        for (int x = 0; x < 8; x++)
+        for (int x = 0; x < GRID_LEN; x++)
         {
-            for (int y = 0; y < 8; y++)
+            for (int y = 0; y < GRID_LEN; y++)
             {
                 m_grid[y,x] = null;
             }
@@ -836,11 +835,11 @@ public class WT_GameHandler : MonoBehaviour
         //重新赋值grid
         for (int y = 0; y < lineNum; y++)
         {
-            for (int x = 0; x < 8; x++)
+            for (int x = 0; x < GRID_LEN; x++)
             {
-                if(item[x,y] != null)
+                if(newGrid[x,y] != null)
                 {
-                    m_grid[x, y + offset] = item[x, y];
+                    m_grid[x, y + offset] = newGrid[x, y];
                 }
             }
         }
@@ -886,7 +885,7 @@ public class WT_GameHandler : MonoBehaviour
                     bHor = false;
                 }
 
-                List<GameObject> allList = new List<GameObject>();
+                List<GameObject> allList;
                 if(bHor)
                 {
                     if(rx > 0)
