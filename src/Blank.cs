@@ -71,7 +71,7 @@ public class Blank : MonoBehaviour {
 
       clone.transform.parent = gameObject.transform;
       clone.transform.localScale = Vector3.one;
-      clone.name = string.Format("block");
+      clone.name = "block";
       clone.transform.localPosition = Vector3.zero;
       clone.transform.GetComponent<Block>().initByTxt(m_txt);
 
@@ -125,14 +125,14 @@ public class Blank : MonoBehaviour {
     gameObject.transform.Find("Text").GetComponent<Text>().text = "";
     // The cell text is cleared before checking. A match calls setStatus(OK), which writes the text
     // back and hides the child.
-    Transform obj = gameObject.transform.Find("block");
+    Transform blockTrans = gameObject.transform.Find("block");
     // Without a "block" child, nothing has been placed, so the cell is unsolved.
-    if(obj == null) {
+    if(blockTrans == null) {
       return false;
     }
 
-    if(obj.Find("Text").GetComponent<Text>().text == m_txt) {
-      gameObject.GetComponent<Blank>().setStatus(BLANK_STATE.OK);
+    if(blockTrans.Find("Text").GetComponent<Text>().text == m_txt) {
+      setStatus(BLANK_STATE.OK);
       return true;
     }
     
@@ -141,20 +141,14 @@ public class Blank : MonoBehaviour {
 
   /// 交叉处理
   public void handleCrossEffect(Block block, Vector3 pos) {
-    int flag = 0;
-
     // Horizontal plays effect flag 0, vertical plays flag 1, and cross plays both at the same
     // point.
     if(block.m_type == Block.BLOCK_TYPE.TYPE_HOR) {
       // 横向
-      flag = 0;
-
-      Effect.createHSJL_Cross_Ef(pos, flag);
+      Effect.createHSJL_Cross_Ef(pos, 0);
     } else if(block.m_type == Block.BLOCK_TYPE.TYPE_VER) {
       // 纵向
-      flag = 1;
-
-      Effect.createHSJL_Cross_Ef(pos, flag);
+      Effect.createHSJL_Cross_Ef(pos, 1);
     } else if(block.m_type == Block.BLOCK_TYPE.TYPE_CROSS) {
       // 交叉
       Effect.createHSJL_Cross_Ef(pos, 0);
@@ -201,10 +195,10 @@ public class Blank : MonoBehaviour {
     }
 
     // 效果
-    GameObject prefab = GameObject.Find("Canvas/ef_container/ef_feihua");
+    GameObject feihuaEf = GameObject.Find("Canvas/ef_container/ef_feihua");
     // Moves the shared particle effect to pos but keeps the effect's own z.
-    prefab.transform.position = new Vector3(pos.x, pos.y, prefab.transform.position.z);
-    prefab.GetComponent<ParticleSystem>().Play();
+    feihuaEf.transform.position = new Vector3(pos.x, pos.y, feihuaEf.transform.position.z);
+    feihuaEf.GetComponent<ParticleSystem>().Play();
 
     // 飞花
     GameObject magicPrefab = block.transform.Find("magicImg").gameObject;

@@ -104,9 +104,9 @@ public class Block : MonoBehaviour
         // The status is read after the toggle, so a tile that has just become selected is added
         // and one that has just become unselected is removed.
         if (m_selStatus == SEL_STATUS.SEL_YES)
-            UserData.g_currTimu.addToSelectedBlockList(gameObject.GetComponent<Block>());
+            UserData.g_currTimu.addToSelectedBlockList(this);
         else
-            UserData.g_currTimu.removeFromSelectedBlockList(gameObject.GetComponent<Block>());
+            UserData.g_currTimu.removeFromSelectedBlockList(this);
     }
 
     public void selecteStatusChange()

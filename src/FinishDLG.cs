@@ -41,23 +41,23 @@ public class FinishDLG : MonoBehaviour {
 		}
 
 		public void displayInfo(){
-				int diff = 0;
+				int diffMoney = 0;
 				string diffTxt = "";
 				if (UserData.g_currTimu.m_timuDiff == TIMU_DIFF.DIFF_EASY) {
-						diff = 5;
+						diffMoney = 5;
 						diffTxt = "容易";
 				} else if (UserData.g_currTimu.m_timuDiff == TIMU_DIFF.DIFF_MEDIUM) {
-						diff = 10;
+						diffMoney = 10;
 						diffTxt = "一般";
 				} else if (UserData.g_currTimu.m_timuDiff == TIMU_DIFF.DIFF_HARD) {
-						diff = 15;
+						diffMoney = 15;
 						diffTxt = "困难";
 				} 
 
-				int totalNum = diff + UserData.g_currTimu.m_currBushu;
+				int totalMoney = diffMoney + UserData.g_currTimu.m_currBushu;
 
 				string strBushu = string.Format ("{0}/{1}",UserData.g_currTimu.m_currBushu,UserData.g_currTimu.m_bushu);
-				string strMoney = string.Format ("+{0}",totalNum);
+				string strMoney = string.Format ("+{0}",totalMoney);
 				
 				//============贴图====================
 				string prizeStr = "";
@@ -107,7 +107,7 @@ public class FinishDLG : MonoBehaviour {
                 
 	         
                 // 增加金钱 
-                UserData.g_money += totalNum;
+                UserData.g_money += totalMoney;
                 UserData.saveMoney();
 
                 //增加K币

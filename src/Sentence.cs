@@ -25,26 +25,26 @@ public class Sentence : MonoBehaviour
         m_lineTxtArr = lineTxtArr;
         m_explain = explainTxt;
         int startPosY = gameObject.transform.parent.parent.GetComponent<Timu>().getStartPosY();
-        GameObject obj_linePrepab = Resources.Load("prefabs/scpp/Line") as GameObject;
-        int lineHit = (int)obj_linePrepab.GetComponent<RectTransform>().rect.height;
+        GameObject linePrefab = Resources.Load("prefabs/scpp/Line") as GameObject;
+        int lineHeight = (int)linePrefab.GetComponent<RectTransform>().rect.height;
         for (int i = 0; i < lineTxtArr.Count; i++)
         {
-            GameObject lineObj = GameObject.Instantiate(obj_linePrepab);
+            GameObject lineObj = GameObject.Instantiate(linePrefab);
             lineObj.transform.parent = gameObject.transform;
             lineObj.transform.localScale = Vector3.one;
             lineObj.name = string.Format("line{0}", i);
-            lineObj.transform.localPosition = new Vector3(0, startPosY-lineHit*(startLineIndex+i));
+            lineObj.transform.localPosition = new Vector3(0, startPosY-lineHeight*(startLineIndex+i));
             lineObj.transform.GetComponent<Line>().initByTxt(startLineIndex + i, lineTxtArr[i], maxLineStrLen);
             gameObject.transform.parent.parent.GetComponent<Timu>().m_lineList.Add(lineObj);
             m_lineList.Add(lineObj);
         }
-        int tipY = startPosY - lineHit * (startLineIndex + lineTxtArr.Count - 1);
+        int tipY = startPosY - lineHeight * (startLineIndex + lineTxtArr.Count - 1);
         int tipX = 324;
-        GameObject fuhaoObj = GameObject.Instantiate((Resources.Load("prefabs/scpp/tipBtn") as GameObject));
-        fuhaoObj.transform.parent = gameObject.transform;
-        fuhaoObj.transform.localScale = Vector3.one;
-        fuhaoObj.name = string.Format("tipBtn");
-        fuhaoObj.transform.localPosition = new Vector3(tipX, tipY, 0);
+        GameObject tipBtnObj = GameObject.Instantiate(Resources.Load("prefabs/scpp/tipBtn") as GameObject);
+        tipBtnObj.transform.parent = gameObject.transform;
+        tipBtnObj.transform.localScale = Vector3.one;
+        tipBtnObj.name = "tipBtn";
+        tipBtnObj.transform.localPosition = new Vector3(tipX, tipY, 0);
     }
     public string getExplainTxt()
     {
@@ -107,16 +107,16 @@ public class Shici
 
         string rawSentenceTxt = currTimu.content;
         string rawExplainTxt = currTimu.explain;
-        List<string> temp1 = new List<string>(rawSentenceTxt.Split('|'));
+        List<string> lineTxtList = new List<string>(rawSentenceTxt.Split('|'));
         string[] explainarr = rawExplainTxt.Split('|');
         m_explainSentenceList = new List<string>(explainarr);
         int currLineNum = 0;
         int currSentenceLineNum = 0;
-        for (int i = 0; i < temp1.Count; i++)
+        for (int i = 0; i < lineTxtList.Count; i++)
         {
             currSentenceLineNum += 1;
             //检测当前行是否以标点符号结尾
-            string checkLastChar = temp1[i].Substring(temp1[i].Length - 1, 1);
+            string checkLastChar = lineTxtList[i].Substring(lineTxtList[i].Length - 1, 1);
             if (checkLastChar == "。"|| checkLastChar == "！"|| checkLastChar == "？")
             {
                 //结束当前行
@@ -124,15 +124,15 @@ public class Shici
                 item.startLineIndex = currLineNum;
                 for (int j = 0; j < currSentenceLineNum; j++)
                 {
-                    item.lineArr.Add(temp1[currLineNum + j]);
+                    item.lineArr.Add(lineTxtList[currLineNum + j]);
                 }
                 m_rawSentenceList.Add(item);
                 currLineNum += currSentenceLineNum;
                 currSentenceLineNum = 0;
             }
-            if(temp1[i].Length>m_maxLineStrLen)
+            if(lineTxtList[i].Length>m_maxLineStrLen)
             {
-                m_maxLineStrLen = temp1[i].Length;
+                m_maxLineStrLen = lineTxtList[i].Length;
             }
         }
     }

@@ -227,7 +227,6 @@ public class Timu : MonoBehaviour
 
         for( int i = 0; i < _optionList.Count; i++ )
         {
-            //出题目  d
             int optIndex = m_optBlankIndexList[ i ];
             _optionList[ i ].transform.parent = optBlankList[ optIndex ].transform;
             _optionList[ i ].transform.localPosition = Vector3.zero;
@@ -236,21 +235,21 @@ public class Timu : MonoBehaviour
         checkTimu();
 
         //魔法方块
-        List<GameObject> m_OptionBlockList = getOptionBlockList();
+        List<GameObject> optionBlockList = getOptionBlockList();
         if( bReset )
         {
-            m_blockTypeList = genBlockTypeList( m_OptionBlockList.Count );
-            m_magicBlockIndexList = genMagicBlockIndexList( m_OptionBlockList.Count );
+            m_blockTypeList = genBlockTypeList( optionBlockList.Count );
+            m_magicBlockIndexList = genMagicBlockIndexList( optionBlockList.Count );
         }
 
         for( int i = 0; i < m_blockTypeList.Count; i++ )
         {
             int realIndex = m_magicBlockIndexList[ i ];
-            m_OptionBlockList[ realIndex ].GetComponent<Block>().setBlockType( (Block.BLOCK_TYPE)m_blockTypeList[ i ] );
+            optionBlockList[ realIndex ].GetComponent<Block>().setBlockType( (Block.BLOCK_TYPE)m_blockTypeList[ i ] );
         }
 
-        m_bushu = m_OptionBlockList.Count;
-        UserData.setCurrTimu( gameObject.GetComponent<Timu>() );
+        m_bushu = optionBlockList.Count;
+        UserData.setCurrTimu( this );
 
         //初始化线的动画
         for( int i = 0; i < m_lineList.Count; ++i )
@@ -272,7 +271,7 @@ public class Timu : MonoBehaviour
         Global.cleanChildrenObj( gameObject.transform.Find( "mainRect" ).gameObject );
         Global.cleanChildrenObj( GameObject.Find( "Canvas/BG/miscPanel/mainRect" ) );
 
-        GameObject.Find( "Canvas/prize_container/prize_item" ).gameObject.SetActive( false );
+        GameObject.Find( "Canvas/prize_container/prize_item" ).SetActive( false );
         m_tmpGotPrizeCode = "";
 
         gameObject.transform.Find( "titleRect/realTitle" ).gameObject.SetActive( false );
@@ -332,11 +331,11 @@ public class Timu : MonoBehaviour
         if( !prize_item.activeSelf )
             return;
 
-        GameObject j_blank = prize_item.GetComponent<PrizeItem>().m_relatedSentence;
-        if( j_blank != null )
+        GameObject relatedSentence = prize_item.GetComponent<PrizeItem>().m_relatedSentence;
+        if( relatedSentence != null )
         {
-            Sentence j_sentence = j_blank.GetComponent<Sentence>();
-            if( j_sentence.checkFinish() )
+            Sentence sentence = relatedSentence.GetComponent<Sentence>();
+            if( sentence.checkFinish() )
             {
                 m_tmpGotPrizeCode = prize_item.GetComponent<PrizeItem>().gotByUser();
             }
@@ -417,10 +416,8 @@ public class Timu : MonoBehaviour
         return retOkList;
     }
 
-    //出题目  c
     private List<int> genOptBlankListIndex( int count )
     {
-        List<int> retList = new List<int>();
         int[] arr = new int[ count ];
         for( int i = 0; i < count; i++ )
         {
@@ -432,8 +429,7 @@ public class Timu : MonoBehaviour
             Global.g_randomArr( ref arr, count );
         }
 
-        retList = new List<int>( arr );
-        return retList;
+        return new List<int>( arr );
     }
 
     private List<int> genBlockTypeList( int optBlockCount )
@@ -474,11 +470,11 @@ public class Timu : MonoBehaviour
     {
         Transform blockFatherObj0 = blockObj0.transform.parent;
         Transform blockFatherObj1 = blockObj1.transform.parent;
-        Vector3 v0 = blockObj0.gameObject.transform.position;
-        Vector3 v1 = blockObj1.gameObject.transform.position;
+        Vector3 v0 = blockObj0.transform.position;
+        Vector3 v1 = blockObj1.transform.position;
 
-        blockObj0.gameObject.transform.parent = blockFatherObj1;
-        blockObj1.gameObject.transform.parent = blockFatherObj0;
+        blockObj0.transform.parent = blockFatherObj1;
+        blockObj1.transform.parent = blockFatherObj0;
         blockObj0.transform.position = v1;
         blockObj1.transform.position = v0;
     }
@@ -488,19 +484,19 @@ public class Timu : MonoBehaviour
         Transform oldBlankObj0 = blockObj0.transform.parent;
         Transform oldBlankObj1 = blockObj1.transform.parent;
 
-        Vector3 v0 = blockObj0.gameObject.transform.position;
-        Vector3 v1 = blockObj1.gameObject.transform.position;
+        Vector3 v0 = blockObj0.transform.position;
+        Vector3 v1 = blockObj1.transform.position;
 
-        blockObj0.gameObject.transform.parent = UserData.g_currTimu.gameObject.transform;
-        blockObj1.gameObject.transform.parent = UserData.g_currTimu.gameObject.transform;
-        blockObj0.gameObject.transform.SetAsLastSibling();
-        blockObj1.gameObject.transform.SetAsLastSibling();
-        blockObj0.gameObject.transform.DOMove( v1, 0.4f ); ;             // 飞机过去
-        blockObj1.gameObject.transform.DOMove( v0, 0.4f ).OnComplete(    // 飞机也回来
+        blockObj0.transform.parent = UserData.g_currTimu.gameObject.transform;
+        blockObj1.transform.parent = UserData.g_currTimu.gameObject.transform;
+        blockObj0.transform.SetAsLastSibling();
+        blockObj1.transform.SetAsLastSibling();
+        blockObj0.transform.DOMove( v1, 0.4f ); ;             // 飞机过去
+        blockObj1.transform.DOMove( v0, 0.4f ).OnComplete(    // 飞机也回来
             () =>
             {
-                blockObj0.gameObject.transform.parent = oldBlankObj1;
-                blockObj1.gameObject.transform.parent = oldBlankObj0;
+                blockObj0.transform.parent = oldBlankObj1;
+                blockObj1.transform.parent = oldBlankObj0;
                 StartCoroutine( ExchangeCallBack( oldBlankObj0.gameObject, oldBlankObj1.gameObject ) );
             } );                     
     }
@@ -597,13 +593,13 @@ public class Timu : MonoBehaviour
         GameObject finishTextItem = Resources.Load( "prefabs/scpp/finishTextItem" ) as GameObject; 
         Vector3 startPos = new Vector3( -5f, -1.5f, 0.0f );     // 只给克隆体，不改预制体本身
 
-        GameObject miscMainPanle = GameObject.Find( "Canvas/BG/miscPanel/mainRect" );
+        GameObject miscMainPanel = GameObject.Find( "Canvas/BG/miscPanel/mainRect" );
         for( int i = 0; i < m_blankList.Count; i++ )
         {
             GameObject justFinishTextItem = GameObject.Instantiate( finishTextItem,
                                                                     startPos,
                                                                     Quaternion.Euler( 0, 0, 0 ),
-                                                                    miscMainPanle.transform );
+                                                                    miscMainPanel.transform );
             justFinishTextItem.GetComponent<Text>().text = m_blankList[ i ].GetComponent<Blank>().m_txt;
 
             float flytime = UnityEngine.Random.Range( 1f, 3f );
@@ -617,7 +613,6 @@ public class Timu : MonoBehaviour
         string bsTxt = string.Format( "步数：{0}/{1}", m_currBushu, m_bushu );
         GameObject.Find( "Canvas/BG/topPanel/userInfoRect/bushuTxt" ).GetComponent<Text>().text = bsTxt;
 
-        string moneyTxt = string.Format( "{0}", UserData.g_money );
         GameObject.Find( "Canvas/BG/topPanel/userInfoRect/jinbi/Text" ).GetComponent<Text>().text = Global.g_coinChangeToDisplayTxt( UserData.g_money, true );
     }
 
@@ -656,12 +651,12 @@ public class Timu : MonoBehaviour
             //处理魔法效果
             if( blockType != Block.BLOCK_TYPE.TYPE_HUA )
             {
-                theBlank.handleCrossEffect( block, block.gameObject.transform.position );
+                theBlank.handleCrossEffect( block, block.transform.position );
                 magicList = getBlankByMagicType( blockType, theBlank.m_posX, theBlank.m_posY );
             }
             else
             {
-                magicList = theBlank.handleFeiHuaEffect( block, block.gameObject.transform.position );
+                magicList = theBlank.handleFeiHuaEffect( block, block.transform.position );
                 m_tmpFeiHuaEffect = true;
             }
 
@@ -700,7 +695,7 @@ public class Timu : MonoBehaviour
         }
         else
         {
-            soundName = string.Format( "select" );
+            soundName = "select";
         }
         Global.g_playSound( soundName );
     }
@@ -863,9 +858,9 @@ public class Timu : MonoBehaviour
             Transform old_blockObjFather = old_blockObj.transform.parent;
             old_blockObj.transform.parent = blockObj.transform.parent;
             blockObj.transform.parent = old_blockObjFather;
-            Vector3 v1 = blockObj.gameObject.transform.position;
+            Vector3 v1 = blockObj.transform.position;
 
-            old_blockObj.gameObject.transform.SetAsLastSibling();
+            old_blockObj.transform.SetAsLastSibling();
 
             blankObj.GetComponent<Blank>().setStatus( Blank.BLANK_STATE.OK );
             old_blockObj.GetComponent<Block>().setSelStatus( Block.SEL_STATUS.SEL_NO );
@@ -873,7 +868,7 @@ public class Timu : MonoBehaviour
             // 爆炸效果放在方块处，以突出显示方块真相
             Effect.createBomb_Ef( blankObj.transform.position );
             blankObj.transform.DOShakeScale( 1.5f, 2f );
-            old_blockObj.gameObject.transform.DOMove( v1, 0.5f ).OnComplete( () =>
+            old_blockObj.transform.DOMove( v1, 0.5f ).OnComplete( () =>
             {
                 m_selectedBlockList.Clear();
 
