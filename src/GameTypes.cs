@@ -1,6 +1,6 @@
 // 游戏里的枚举、小结构和关卡信息
 
-// 题目模式：闯天关（西施是谁）、飞花令、赏析
+// 题目模式：闯天关、飞花令、赏析
 public enum TIMU_MODE {
 	MODE_SHSB,
 	MODE_FEIHUA,

@@ -32,13 +32,13 @@ public class UserData
 
     public static int g_lingPaiEnableNum = 1;  //令牌当前剩余的可用个数
 
-    public static int g_shsbcurrGather = 1; //闯天关中西施是谁，获得是第几套？
+    public static int g_shsbcurrGather = 1; //闯天关选的是第几套书
 
     public static int g_bmark = 0; //中途增加了几个书本
 
-	public static int g_ktcsEnableNum = 1;       //看图猜诗每关可用提示次数
-	public static int g_telrevanEnableNum = 1;       //听图猜诗每关可用提示次数
-    public static int g_cyscEnableNum = 1;       //出塞诗词每关可用提示次数
+	public static int g_ktcsEnableNum = 1;       //看图猜诗已开放到第几关
+	public static int g_telrevanEnableNum = 1;       //偶得佳句已开放到第几关
+    public static int g_cyscEnableNum = 1;       //成语与诗词已开放到第几关
 
     public static UserRunningData g_runningData = new UserRunningData();
 
@@ -85,11 +85,11 @@ public class UserData
         g_bMarket = PlayerPrefs.GetInt("bool_market", 0);
         //令牌剩余个数
         g_lingPaiEnableNum = PlayerPrefs.GetInt("lingPaiEnableNum", 1);
-        //看图猜诗的提示
+        //看图猜诗开放的关卡
         g_ktcsEnableNum = PlayerPrefs.GetInt("ktcsEnableNum", 1);
-        //听图猜诗的提示
+        //偶得佳句开放的关卡
         g_telrevanEnableNum = PlayerPrefs.GetInt("telrevanEnableNum", 1);
-        //出塞诗词的提示
+        //成语与诗词开放的关卡
         g_cyscEnableNum = PlayerPrefs.GetInt("cyscEnableNum", 1);
 
         g_bmark = PlayerPrefs.GetInt("bmark", 0);
