@@ -24,8 +24,8 @@ public class DBHandler
 
         if (Application.platform == RuntimePlatform.Android)
         {
-            string appDBPath = Application.version;
-            string pathToWrite = Application.persistentDataPath + "/" + DBName + appDBPath;
+            string appVersion = Application.version;
+            string pathToWrite = Application.persistentDataPath + "/" + DBName + appVersion;
             if (!File.Exists(pathToWrite))
             {
                 WWW loadDB = new WWW("jar:file://" + Application.dataPath + "!/assets/" + DBName);
@@ -340,8 +340,7 @@ public class DBHandler
         }
         string name = "";
         m_sql.OpenConnection();
-        SqliteDataReader reader = null;
-        reader = m_sql.QueryPrizeName(prizeCode);
+        SqliteDataReader reader = m_sql.QueryPrizeName(prizeCode);
         while (reader.Read())
         {
             if (!reader.IsDBNull(reader.GetOrdinal("name")))
@@ -368,8 +367,7 @@ public class DBHandler
             openDB();
         }
         m_sql.OpenConnection();
-        SqliteDataReader reader = null;
-        reader = m_sql.QueryPrizeInfo(prizeCode);
+        SqliteDataReader reader = m_sql.QueryPrizeInfo(prizeCode);
         while (reader.Read())
         {
             if (!reader.IsDBNull(reader.GetOrdinal("name")))
@@ -432,8 +430,7 @@ public class DBHandler
             openDB();
         }
         m_sql.OpenConnection();
-        SqliteDataReader reader = null;
-        reader = m_sql.QueryKTCSTimu(passNum);
+        SqliteDataReader reader = m_sql.QueryKTCSTimu(passNum);
         while (reader.Read())
         {
             if (!reader.IsDBNull(reader.GetOrdinal("answer")))
@@ -462,8 +459,7 @@ public class DBHandler
             openDB();
         }
         m_sql.OpenConnection();
-        SqliteDataReader reader = null;
-        reader = m_sql.QueryTELREVANTimu(timuID);
+        SqliteDataReader reader = m_sql.QueryTELREVANTimu(timuID);
         while (reader.Read())
         {
             if (!reader.IsDBNull(reader.GetOrdinal("answer")))
@@ -493,8 +489,7 @@ public class DBHandler
         }
         m_sql.OpenConnection();
         string ret = "";
-        SqliteDataReader reader = null;
-        reader = m_sql.QueryTimuContentByRowId(rowID);
+        SqliteDataReader reader = m_sql.QueryTimuContentByRowId(rowID);
         while (reader.Read())
         {
             if (!reader.IsDBNull(reader.GetOrdinal("content")))
@@ -516,8 +511,7 @@ public class DBHandler
         }
         m_sql.OpenConnection();
         string ret = "";
-        SqliteDataReader reader = null;
-        reader = m_sql.QueryWTData(rowID);
+        SqliteDataReader reader = m_sql.QueryWTData(rowID);
         while (reader.Read())
         {
             if (!reader.IsDBNull(reader.GetOrdinal("data")))

@@ -174,7 +174,7 @@ public class Global {
     public static void g_adjustMenuByScreen(Transform obj)
     {
         float min = 1920f / 1080;
-        float max = 2340 * 1f / 1080;
+        float max = 2340f / 1080;
         int adjust = (int)(( (Screen.height * 1f / Screen.width) - min) / (max - min) * 100);
         if (adjust < 0)
         {
@@ -188,7 +188,7 @@ public class Global {
     public static int g_getAdjustMenuByScreen()
     {
         float min = 1920f / 1080;
-        float max = 2340 * 1f / 1080;
+        float max = 2340f / 1080;
         int adjust = (int)(((Screen.height * 1f / Screen.width) - min) / (max - min) * 100);
         if (adjust < 0)
         {
@@ -280,15 +280,15 @@ public class Global {
 		string[] arrTypeName = {  "初学乍练", "略知一二", "粗通皮毛", "半生不熟", "马马虎虎",
                                     "略有小成", "驾轻就熟", "豁然贯通", "出类拔萃", "登峰造极",
                                     "举世无双", "一代天骄", "震古铄今", "深不可测", "返璞归真" };
-		int[] arrCanches = { 0, 20, 40, 80, 160, 320, 640, 1280, 2560, 5120, 10240, 20480, 40960, 81920, 163940};
-		int finnalVal = 0;
+		int[] arrLevelLimits = { 0, 20, 40, 80, 160, 320, 640, 1280, 2560, 5120, 10240, 20480, 40960, 81920, 163940};
+		int levelIndex = 0;
 		for(int i = 0; i < 15; ++i) {
-			if(knum <= arrCanches[finnalVal]) {
+			if(knum <= arrLevelLimits[levelIndex]) {
 				break;
 			}
-			finnalVal++;
+			levelIndex++;
 		}
-        return arrTypeName[Mathf.Max(finnalVal-1, 0)];
+        return arrTypeName[Mathf.Max(levelIndex-1, 0)];
 	}
 
 	public static bool checkMarketComment() {

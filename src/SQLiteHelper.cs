@@ -418,9 +418,9 @@ public class SQLiteHelper
         return num;
     }
 
-    public SqliteDataReader ReadFinishedSHSBGatherInfo(string gaher_index)
+    public SqliteDataReader ReadFinishedSHSBGatherInfo(string gather_index)
     {
-        string queryString = "select poemID, timuID, name,author,age from user_finish_shsb where user_finish_shsb.gather_index="+gaher_index;
+        string queryString = "select poemID, timuID, name,author,age from user_finish_shsb where user_finish_shsb.gather_index="+gather_index;
         return ExecuteQuery(queryString);
     }
 

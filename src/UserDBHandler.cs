@@ -64,26 +64,26 @@ public class UserDBHandler
         }
         if (Application.platform != RuntimePlatform.Android)
         {
-            string dbPath2 = System.IO.Path.Combine(Application.persistentDataPath, DBName);
-            if (!File.Exists(dbPath2))
+            string dbPath = System.IO.Path.Combine(Application.persistentDataPath, DBName);
+            if (!File.Exists(dbPath))
             {
-                File.Copy(System.IO.Path.Combine(Application.streamingAssetsPath, DBName), dbPath2, true);
+                File.Copy(System.IO.Path.Combine(Application.streamingAssetsPath, DBName), dbPath, true);
             }
-            m_sql = new SQLiteHelper("data source=" + dbPath2);
+            m_sql = new SQLiteHelper("data source=" + dbPath);
         }
         else
         {
-            string dbPath3 = Application.persistentDataPath + "/" + DBName;
-            if (!File.Exists(dbPath3))
+            string dbPath = Application.persistentDataPath + "/" + DBName;
+            if (!File.Exists(dbPath))
             {
                 //伪地址转化实际地址
-                WWW www2 = new WWW("jar:file://" + Application.dataPath + "!/assets/" + DBName);
-                while (!www2.isDone)
+                WWW www = new WWW("jar:file://" + Application.dataPath + "!/assets/" + DBName);
+                while (!www.isDone)
                 {
                 }
-                File.WriteAllBytes(dbPath3, www2.bytes);
+                File.WriteAllBytes(dbPath, www.bytes);
             }
-            m_sql = new SQLiteHelper("URI=file:" + dbPath3);
+            m_sql = new SQLiteHelper("URI=file:" + dbPath);
         }
     }
 
@@ -166,14 +166,14 @@ public class UserDBHandler
         }
         List<string> prizeCodeList = new List<string>();
 
-        SqliteDataReader sqReaderBook = null;
+        SqliteDataReader sqReader = null;
         string prizeCode = "";
         m_sql.OpenConnection();
-        sqReaderBook = m_sql.QueryUserPrizeCode();
-        while (sqReaderBook.Read())
+        sqReader = m_sql.QueryUserPrizeCode();
+        while (sqReader.Read())
         {
-            if (!sqReaderBook.IsDBNull(sqReaderBook.GetOrdinal("prize_code")))
-                prizeCode = sqReaderBook.GetString(sqReaderBook.GetOrdinal("prize_code"));
+            if (!sqReader.IsDBNull(sqReader.GetOrdinal("prize_code")))
+                prizeCode = sqReader.GetString(sqReader.GetOrdinal("prize_code"));
             prizeCodeList.Add(prizeCode);
         }
 
@@ -186,7 +186,7 @@ public class UserDBHandler
     {
         string shsbID = UserData.g_currTimuPara.shsbID;
         string gather_index = UserData.g_currTimuPara.gather_index;
-        string timeID = UserData.g_currTimuPara.timuID;
+        string timuID = UserData.g_currTimuPara.timuID;
         RAW_POEM poemInfo = UserData.g_currTimu.m_shichi.m_poemInfo;
         bool ret = false;
         if (m_sql == null)
@@ -197,7 +197,7 @@ public class UserDBHandler
 
         if (!m_sql.queryExist("user_finish_shsb", "shsbID", shsbID))
         {
-            m_sql.addRecordToFinishSHSB(shsbID, gather_index, timeID, poemInfo.poemid.ToString(), poemInfo.name, poemInfo.author, poemInfo.age);
+            m_sql.addRecordToFinishSHSB(shsbID, gather_index, timuID, poemInfo.poemid.ToString(), poemInfo.name, poemInfo.author, poemInfo.age);
             ret = true;
         }
         m_sql.CloseConnection();
@@ -206,7 +206,7 @@ public class UserDBHandler
     public static bool saveFinishTimuFEIHUA()
     {
         string feihuaID = UserData.g_currTimuPara.feihuaID;
-        string timeID = UserData.g_currTimuPara.timuID;
+        string timuID = UserData.g_currTimuPara.timuID;
         RAW_POEM poemInfo = UserData.g_currTimu.m_shichi.m_poemInfo;
         bool ret = false;
         if (m_sql == null)
@@ -217,7 +217,7 @@ public class UserDBHandler
 
         if (!m_sql.queryExist("user_finish_feihua", "feihuaID", feihuaID))
         {
-            m_sql.addRecordToFinishFEIHUA(feihuaID, timeID, poemInfo.poemid.ToString(), poemInfo.name, poemInfo.author, poemInfo.age);
+            m_sql.addRecordToFinishFEIHUA(feihuaID, timuID, poemInfo.poemid.ToString(), poemInfo.name, poemInfo.author, poemInfo.age);
             ret = true;
         }
         m_sql.CloseConnection();
@@ -302,9 +302,7 @@ public class UserDBHandler
         }
 
         m_sql.OpenConnection();
-        SqliteDataReader sqReader = null;
-
-        sqReader = m_sql.ReadFullTable("user_love_shici");
+        SqliteDataReader sqReader = m_sql.ReadFullTable("user_love_shici");
 
         while (sqReader.Read())
         {
@@ -351,9 +349,9 @@ public class UserDBHandler
 
         m_sql.OpenConnection();
 
-        SqliteDataReader sqReaderBook = m_sql.QueryLoveShici(poemid);
+        SqliteDataReader sqReader = m_sql.QueryLoveShici(poemid);
         bool result = false;
-        if (sqReaderBook.Read())
+        if (sqReader.Read())
         {
             result = true;
         }
