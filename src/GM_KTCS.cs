@@ -41,8 +41,8 @@ public class GM_KTCS : MonoBehaviour
 
         //解析答案
         string[] lst = m_timuData.answer.Split(new char[]{'|'});
-        GameObject temp = Resources.Load("prefabs/ktcs/ktcs_blank") as GameObject;
-        int len = (int)temp.transform.GetComponent<RectTransform>().rect.width + 10;
+        GameObject prefab = Resources.Load("prefabs/ktcs/ktcs_blank") as GameObject;
+        int len = (int)prefab.transform.GetComponent<RectTransform>().rect.width + 10;
         int startPosX = (int)(-len * ((lst[0].Length - 1) / 2.0f - 0.5f));
         int blankPosY = 90;
         for(int i = 0; i < lst.Length; ++i) {
@@ -50,7 +50,7 @@ public class GM_KTCS : MonoBehaviour
                 for(int j = 0; j < lst[i].Length; ++j) {
                     char tempChar = lst[i][j];
                     string txt = tempChar.ToString();
-                    GameObject blankObj = GameObject.Instantiate(temp);
+                    GameObject blankObj = GameObject.Instantiate(prefab);
                     blankObj.transform.parent = GameObject.Find("Canvas/BG/timuPanel/blankRect").transform;
                     blankObj.transform.localScale = Vector3.one;
                     blankObj.name = string.Format("blank{0}{1}", i, j);
@@ -76,33 +76,33 @@ public class GM_KTCS : MonoBehaviour
         }
 
         //底部的
-        string blankcheck = "";
+        string blockStr = "";
         for(int i = 0; i < m_blankList.Count; ++i) {
             if(!m_blankList[i].GetComponent<KTCS_Blank>().m_bOK) {
-                blankcheck += m_blankList[i].GetComponent<KTCS_Blank>().m_txt;
+                blockStr += m_blankList[i].GetComponent<KTCS_Blank>().m_txt;
             }
         }
 
         //干扰字
         int opBlockNum = 7;
-        int ksn = UnityEngine.Random.Range(3, 7);
-        string strr = DBHandler.getContentFromTimuByRowID(UnityEngine.Random.Range(0, 529));
-        int num = 0;
-        foreach(char tempChar in strr) {
+        int needCount = UnityEngine.Random.Range(3, 7);
+        string randomContent = DBHandler.getContentFromTimuByRowID(UnityEngine.Random.Range(0, 529));
+        int curCount = 0;
+        foreach(char tempChar in randomContent) {
             string txt = tempChar.ToString();
             if(!bIsSymobl(txt)) {
-                blankcheck += txt;
-                num++;
+                blockStr += txt;
+                curCount++;
             }
 
-            if(num >= ksn) {
+            if(curCount >= needCount) {
                 break;
             }
         }
 
         
        
-        int len2 = blankcheck.Length; 
+        int len2 = blockStr.Length; 
         int[] ranindexlist2 = new int[len2]; //打乱的数组
         for(int i = 0; i < len2; ++i) {
             ranindexlist2[i] = i;
@@ -110,14 +110,14 @@ public class GM_KTCS : MonoBehaviour
         Global.g_randomArr(ref ranindexlist2, len2);
         int opStartPosX = (int)(-len * (opBlockNum / 2.0f - 0.5f));
         int opBlockPosY = 100;
-        for(int i = 0; i < blankcheck.Length; ++i) { 
+        for(int i = 0; i < blockStr.Length; ++i) { 
             GameObject block = GameObject.Instantiate(Resources.Load("prefabs/ktcs/ktcs_block") as GameObject);
             block.transform.parent = GameObject.Find("Canvas/BG/timuPanel/optRect").transform;
             block.transform.localScale = Vector3.one;
             block.name = string.Format("block{0}", i);
             block.transform.localPosition = new Vector3(opStartPosX + i % opBlockNum * len, opBlockPosY - i/opBlockNum * len, 0);
             KTCS_Block scriptBlock = block.transform.GetComponent<KTCS_Block>();
-            char tempChar = blankcheck[ranindexlist2[i]];
+            char tempChar = blockStr[ranindexlist2[i]];
             scriptBlock.initByTxt(tempChar.ToString());
             m_blockList.Add(block);
         }

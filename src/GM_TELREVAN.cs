@@ -68,20 +68,20 @@ public class GM_TELREVAN : MonoBehaviour {
 
   // 创建题目
   void createTimu() {
-    int avaliableId = 0;
+    int timuID = 0;
     int missBlankNum = 0;
     
     // Odd levels map to ids from 1001 and even levels to ids from 2001: level 1 gives 1001, level
     // 3 gives 1002, level 2 gives 2001, level 4 gives 2002.
     if(UserData.g_currPassInfo.passNum % 2 == 1) {
       // 1001~1200
-      avaliableId = 1000 + UserData.g_currPassInfo.passNum / 2 + 1;
+      timuID = 1000 + UserData.g_currPassInfo.passNum / 2 + 1;
     } else if(UserData.g_currPassInfo.passNum % 2 == 0) {
       // 2001~2200
-      avaliableId = 2000 + UserData.g_currPassInfo.passNum / 2;
+      timuID = 2000 + UserData.g_currPassInfo.passNum / 2;
     }
 
-    m_timuData = DBHandler.getTELREVANTimu(avaliableId);
+    m_timuData = DBHandler.getTELREVANTimu(timuID);
 
     string[] line = m_timuData.answer.Split('|');
 
@@ -258,7 +258,7 @@ public class GM_TELREVAN : MonoBehaviour {
       curBlock.initByTxt(item.ToString());
 
       // 记录
-      m_blockList.Add(obj.gameObject);
+      m_blockList.Add(obj);
     }
     
     // 设置默认第一块选择为当前焦点
@@ -351,12 +351,12 @@ public class GM_TELREVAN : MonoBehaviour {
     
     // Waits 3 s for the effects, then the dialog scales up from zero over 0.3 s.
     yield return new WaitForSeconds(3);
-    GameObject parent = Global.g_createPrefabWnd("telrevan/FINISH_DLG");
+    GameObject dlg = Global.g_createPrefabWnd("telrevan/FINISH_DLG");
 
     // Awards progress and reads m_timuData from this component.
-    parent.GetComponent<TELREVAN_FinishDLG>().displayInfo();
-    parent.transform.localScale = Vector3.zero;
-    parent.transform.DOScale(Vector3.one, 0.3f);
+    dlg.GetComponent<TELREVAN_FinishDLG>().displayInfo();
+    dlg.transform.localScale = Vector3.zero;
+    dlg.transform.DOScale(Vector3.one, 0.3f);
   }
 
   public void onReturn() {

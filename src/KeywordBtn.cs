@@ -17,9 +17,9 @@ public class KeywordBtn : MonoBehaviour {
 	
 	}
 
-    public void init(KEYWORD tmp, Sprite sp)
+    public void init(KEYWORD keyword, Sprite sp)
     {
-        m_keyword = tmp;
+        m_keyword = keyword;
         gameObject.transform.Find("Text").GetComponent<Text>().text = m_keyword.keyword;
         gameObject.transform.Find("Image").GetComponent<Image>().sprite = sp;
     }

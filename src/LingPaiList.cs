@@ -28,9 +28,7 @@ public class LingPaiList : MonoBehaviour
 			GameObject.Find("top_Panel/Text").GetComponent<Text>().text = ling;
 
 		    List<ReuseScroller.LingPaiItemData> list = new List<ReuseScroller.LingPaiItemData> ();
-			List<Ling_ITEM> lingList = new List<Ling_ITEM>();
-
-			lingList = DBHandler.getLingList (ling);
+			List<Ling_ITEM> lingList = DBHandler.getLingList (ling);
 
 			// 读取完成的列表 将上面的已经完成的项选择为屏闭状态
 			List<string> finishList = UserDBHandler.readFinishedFeiHuaID();
@@ -77,7 +75,7 @@ public class LingPaiList : MonoBehaviour
 
 		gameObject.SetActive(false);
 
-		GameObject.Find ("Canvas/BG/rectSelLing").gameObject.SetActive (true);
-		GameObject.Find ("Canvas/BG/rectSelLing").gameObject.transform.SetAsLastSibling();
+		GameObject.Find ("Canvas/BG/rectSelLing").SetActive (true);
+		GameObject.Find ("Canvas/BG/rectSelLing").transform.SetAsLastSibling();
 	}
 }

@@ -33,11 +33,11 @@ public class SelectBookWin : MonoBehaviour
 
         // Content height is rows times spaceY. With five items, 5/2 is 2 by integer division, so
         // 2*350+350 = 1050, which is enough for three rows of two.
-        gameObject.transform.Find("rect/bottom_Panel/ScrollViewVertical/Viewport/Content").transform.GetComponent<RectTransform>().sizeDelta = new Vector2(702, (allnum / 2) * spaceY + spaceY);
+        gameObject.transform.Find("rect/bottom_Panel/ScrollViewVertical/Viewport/Content").GetComponent<RectTransform>().sizeDelta = new Vector2(702, (allnum / 2) * spaceY + spaceY);
 
         Vector3 start_pos = new Vector3(-150, -50, 0);
 
-        GameObject item_prefab = gameObject.transform.Find("rect/bottom_Panel/ScrollViewVertical/Viewport/Content/prizeListItem").gameObject;
+        GameObject cardTemplate = gameObject.transform.Find("rect/bottom_Panel/ScrollViewVertical/Viewport/Content/prizeListItem").gameObject;
 
         string[] gatherNameArray = new string[] { "启蒙", "成长", "名家名篇", "唐诗精选", "宋词精选" };
         for(int i=0; i < gatherNameArray.Length; ++i)
@@ -52,7 +52,7 @@ public class SelectBookWin : MonoBehaviour
             {
                 // Each card is a clone of the template under the same parent, so it scrolls with
                 // Content.
-                GameObject card_item = GameObject.Instantiate(item_prefab, item_prefab.transform.position, Quaternion.Euler(0.0f, 0.0f, 0.0f), item_prefab.transform.parent);
+                GameObject card_item = GameObject.Instantiate(cardTemplate, cardTemplate.transform.position, Quaternion.Euler(0.0f, 0.0f, 0.0f), cardTemplate.transform.parent);
                 card_item.transform.GetComponent<RectTransform>().localPosition = start_pos;
 
                 RectTransform rect_tranf = card_item.transform.GetComponent<RectTransform>();

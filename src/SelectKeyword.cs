@@ -67,7 +67,7 @@ public class SelectKeyword : MonoBehaviour
         finishedKeyWords.ForEach((item) => {
             rawData.Remove(item);
         });
-        List<KEYWORD> ArrayForIndex = new List<KEYWORD>();
+        List<KEYWORD> allKeywords = new List<KEYWORD>();
         KEYWORD keyWordInfo = new KEYWORD();
         for (int i = 0; i < rawData.Count; i++)
         {
@@ -79,35 +79,34 @@ public class SelectKeyword : MonoBehaviour
                 keyWordInfo.timuID = rawData[i].timuID;
                 keyWordInfo.poemid = rawData[i].poemid;
                 keyWordInfo.keyword = arr[j];
-                ArrayForIndex.Add(keyWordInfo);
+                allKeywords.Add(keyWordInfo);
                 Debug.Log(keyWordInfo.keyword);
             }
         }
-        int count = ArrayForIndex.Count;
-        int[] ArrayIndex = new int[count];
+        int count = allKeywords.Count;
+        int[] shuffledIndex = new int[count];
         for (int i = 0; i < count; i++)
         {
-            ArrayIndex[i] = i;
+            shuffledIndex[i] = i;
         }
-        Global.g_randomArr(ref ArrayIndex, count);
+        Global.g_randomArr(ref shuffledIndex, count);
         m_keywordList.Clear();
-        for (int i = 0; i < ArrayForIndex.Count; i++)
+        for (int i = 0; i < allKeywords.Count; i++)
         {
-            m_keywordList.Add(ArrayForIndex[ArrayIndex[i]]);
+            m_keywordList.Add(allKeywords[shuffledIndex[i]]);
         }
 
     }
-    List<KEYWORD> getKeywords(int index)
+    List<KEYWORD> getKeywords(int page)
     {
         int countForPerPage = 8;
         List<KEYWORD> arr = new List<KEYWORD>();
         if (m_keywordList.Count == 0)
             return arr;
-        index %= (m_keywordList.Count + countForPerPage - 1) / countForPerPage;
-        for (int i = index * countForPerPage; i < (index + 1) * countForPerPage && i< m_keywordList.Count; i++)
+        page %= (m_keywordList.Count + countForPerPage - 1) / countForPerPage;
+        for (int i = page * countForPerPage; i < (page + 1) * countForPerPage && i< m_keywordList.Count; i++)
         {
-            int j = i % m_keywordList.Count;
-            arr.Add(m_keywordList[j]);
+            arr.Add(m_keywordList[i]);
         }
         return arr;
     }
@@ -116,10 +115,10 @@ public class SelectKeyword : MonoBehaviour
 
 
     }
-    public void showKeywords(int index)
+    public void showKeywords(int page)
     {
-      List<KEYWORD>  rows= getKeywords(index);
-        if (rows.Count == 0)
+      List<KEYWORD>  pageKeywords= getKeywords(page);
+        if (pageKeywords.Count == 0)
         {
             CommonUI.showMessageBoxSure("本章题目已经全部完成。你可以在【我的口袋】->【解锁诗词】里再次赏玩。", sureHandle);
             if (Global.g_bTestMode)
@@ -131,33 +130,33 @@ public class SelectKeyword : MonoBehaviour
         foreach (Transform child in kwPanel)
         {
             GameObject objButton = child.gameObject;
-            if (i >= rows.Count)
+            if (i >= pageKeywords.Count)
             {
                 objButton.SetActive(false);
             }
             else
             {
             objButton.SetActive(true);
-            Vector3 TagetPos = objButton.transform.localPosition;
+            Vector3 targetPos = objButton.transform.localPosition;
             float delayTime = 0.2f + i * 0.1f;
             objButton.transform.position = GameObject.Find("Canvas/SelectKeyword/xuanwo").transform.position;
             objButton.transform.localScale = Vector3.zero;
             objButton.transform.DOScale(1, 0.5f).SetDelay(delayTime);
-            objButton.transform.DOLocalMove(TagetPos, 0.5f).SetDelay(delayTime);
-            if (i == rows.Count - 1)
+            objButton.transform.DOLocalMove(targetPos, 0.5f).SetDelay(delayTime);
+            if (i == pageKeywords.Count - 1)
             {
-                objButton.transform.DOLocalMove(TagetPos, 0.5f).SetDelay(delayTime).OnComplete(() =>
+                objButton.transform.DOLocalMove(targetPos, 0.5f).SetDelay(delayTime).OnComplete(() =>
                 {
                     m_bPlayingAnimation = false;
                 });
             }
             else
             {
-                objButton.transform.DOLocalMove(TagetPos, 0.5f).SetDelay(delayTime);
+                objButton.transform.DOLocalMove(targetPos, 0.5f).SetDelay(delayTime);
             }
 
-                string bkSriteName = string.Format("b{0}", Random.Range(1,13));
-              objButton.transform.GetComponent<KeywordBtn>().init(rows[i], m_beikeAtlas.GetSprite(bkSriteName));
+                string bkSpriteName = string.Format("b{0}", Random.Range(1,13));
+              objButton.transform.GetComponent<KeywordBtn>().init(pageKeywords[i], m_beikeAtlas.GetSprite(bkSpriteName));
                 i++;
             }
         }

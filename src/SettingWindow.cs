@@ -104,29 +104,29 @@ public class SettingWindow : MonoBehaviour {
     // 用户协议
     public void OnAgreement()
     {
-        GameObject prefab_wnd = Global.g_createPrefabWnd("AgreementWnd");
-        prefab_wnd.GetComponent<AgreementWnd>().showAgreementWeb();
+        GameObject wnd = Global.g_createPrefabWnd("AgreementWnd");
+        wnd.GetComponent<AgreementWnd>().showAgreementWeb();
     }
 
     //隐私协议
     public void OnPrivacy()
     {
-        GameObject prefab_wnd = Global.g_createPrefabWnd("PrivacyWnd");
+        GameObject wnd = Global.g_createPrefabWnd("PrivacyWnd");
         // The privacy window is driven through the AgreementWnd component, so the PrivacyWnd
         // prefab must carry that component.
-        prefab_wnd.GetComponent<AgreementWnd>().showPrivacyWeb();
+        wnd.GetComponent<AgreementWnd>().showPrivacyWeb();
 
     }
 
     // 反馈问题
     public void OnFeedback()
     {
-        GameObject prefab_wnd = Global.g_createPrefabWnd("FeedbackWnd");
+        Global.g_createPrefabWnd("FeedbackWnd");
     }
 
     // 关于
     public void OnAbout()
     {
-        GameObject prefab_wnd = Global.g_createPrefabWnd("AboutWnd");
+        Global.g_createPrefabWnd("AboutWnd");
     }
 }

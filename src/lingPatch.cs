@@ -25,7 +25,6 @@ public class lingPatch : MonoBehaviour {
         tmpColor = Color.gray;
         gameObject.transform.Find("Text").GetComponent<Text>().color = new Color(tmpColor.r, tmpColor.g, tmpColor.b, 0.8f);
 
-        tmpColor = Color.gray;
         gameObject.transform.Find("Image").GetComponent<Image>().color = new Color(tmpColor.r, tmpColor.g, tmpColor.b, 0.8f);
         gameObject.transform.Find("Image/lock").gameObject.SetActive(true);
 
@@ -59,7 +58,7 @@ public class lingPatch : MonoBehaviour {
         if (m_lingpai.enable)
         {
             //直接展开
-            GameObject.Find("Canvas/BG/rectSelLing").gameObject.SetActive(false);
+            GameObject.Find("Canvas/BG/rectSelLing").SetActive(false);
 
             GameObject.Find("Canvas/BG/rectLingList").transform.GetComponent<LingPaiList>().showList(m_lingpai.ling);
 
@@ -77,7 +76,7 @@ public class lingPatch : MonoBehaviour {
 	void showToast(string str){
 			Vector3 pos = new Vector3 (0, 0, 0);
 			GameObject prefab = Resources.Load ("prefabs/toast") as GameObject;
-			GameObject newPanel = (GameObject)Instantiate (prefab, pos, Quaternion.Euler (new Vector3 (0, 0, 0)), GameObject.Find ("Canvas/bookWin/toastPanel").transform);
+			GameObject newPanel = Instantiate (prefab, pos, Quaternion.Euler (new Vector3 (0, 0, 0)), GameObject.Find ("Canvas/bookWin/toastPanel").transform);
 			newPanel.transform.position= new Vector3 (0, gameObject.transform.position.y - 1.0f, gameObject.transform.position.z);
 
 			newPanel.transform.GetComponent<Image>().color = new Color (0, 0, 0, 0.5f);

@@ -23,7 +23,7 @@ public class meanTipHandler : MonoBehaviour {
             return;
         }
 
-		Sentence sentenceObj = gameObject.transform.parent.GetComponent<Sentence>() as Sentence;
+		Sentence sentenceObj = gameObject.transform.parent.GetComponent<Sentence>();
 		
 		//1.行颜色闪烁
 		//2.contentTxt 
@@ -39,9 +39,9 @@ public class meanTipHandler : MonoBehaviour {
 
 		GameObject contentTxt = UserData.g_currTimu.gameObject.transform.parent.Find ("topPanel/meanTipRect/ScrollRect/content").gameObject;
 		contentTxt.GetComponent<Text> ().text =  "\n" + strTxt;
-		Vector3 v3 = contentTxt.transform.localPosition;
+		Vector3 targetPos = contentTxt.transform.localPosition;
 		contentTxt.transform.localPosition += new Vector3 (-1000, 0, 0);
-		contentTxt.transform.DOLocalMove (v3, 0.5f);
+		contentTxt.transform.DOLocalMove (targetPos, 0.5f);
     }
 
 }

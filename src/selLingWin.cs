@@ -41,29 +41,29 @@ public class selLingWin : MonoBehaviour
     {
         m_lingPaiList.Clear();
 
-        List<string> rows = DBHandler.getAllLingPai();
-        Ling_Pai ling1 = new Ling_Pai();
-        for (int i = 0; i < rows.Count; ++i)
+        List<string> lingNames = DBHandler.getAllLingPai();
+        Ling_Pai lingPai = new Ling_Pai();
+        for (int i = 0; i < lingNames.Count; ++i)
         {
-            ling1.ling = rows[i];
+            lingPai.ling = lingNames[i];
             if (i < UserData.g_lingPaiEnableNum)
-                ling1.enable = true;
+                lingPai.enable = true;
             else
-                ling1.enable = false;
-            m_lingPaiList.Add(ling1 );
+                lingPai.enable = false;
+            m_lingPaiList.Add(lingPai );
         }
-        int linePatchWid = 250;
-        int linePatchHit = 250;
-        gameObject.transform.Find("bottom_Panel/ScrollViewVertical/Viewport/Content").GetComponent<RectTransform>().sizeDelta = new Vector2(702, (m_lingPaiList.Count / 3) * linePatchHit + linePatchHit);
-        Vector3 lineStartPos = new Vector3(-600, 0, 0);
-        GameObject lingPatch = gameObject.transform.Find("bottom_Panel/ScrollViewVertical/Viewport/Content/lingPatch").gameObject;
+        int lingPatchWid = 250;
+        int lingPatchHeight = 250;
+        gameObject.transform.Find("bottom_Panel/ScrollViewVertical/Viewport/Content").GetComponent<RectTransform>().sizeDelta = new Vector2(702, (m_lingPaiList.Count / 3) * lingPatchHeight + lingPatchHeight);
+        Vector3 lingStartPos = new Vector3(-600, 0, 0);
+        GameObject lingPatchTemplate = gameObject.transform.Find("bottom_Panel/ScrollViewVertical/Viewport/Content/lingPatch").gameObject;
         for (int i = 0; i < m_lingPaiList.Count; i++)
         {
-            GameObject lineObj=Instantiate(lingPatch, lingPatch.transform.position, Quaternion.Euler(new Vector3(0, 0, 0)), lingPatch.transform.parent);
-            lineObj.transform.GetComponent<RectTransform>().localPosition = lineStartPos;
-            lineObj.transform.GetComponent<RectTransform>().localPosition += new Vector3(linePatchWid * (i % 3), (0- linePatchHit) * (i/3), 0);
-            lineObj.transform.GetComponent<lingPatch>().bindLingItem(m_lingPaiList[i]);
-            m_lingObjList.Add(lineObj);
+            GameObject lingObj=Instantiate(lingPatchTemplate, lingPatchTemplate.transform.position, Quaternion.Euler(new Vector3(0, 0, 0)), lingPatchTemplate.transform.parent);
+            lingObj.transform.GetComponent<RectTransform>().localPosition = lingStartPos;
+            lingObj.transform.GetComponent<RectTransform>().localPosition += new Vector3(lingPatchWid * (i % 3), (0- lingPatchHeight) * (i/3), 0);
+            lingObj.transform.GetComponent<lingPatch>().bindLingItem(m_lingPaiList[i]);
+            m_lingObjList.Add(lingObj);
         }
     }
     public void rtnClick()
